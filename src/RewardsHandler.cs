@@ -1,0 +1,309 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using UnityEngine.Advertisements;
+using System.Collections.Generic;
+
+/// <summary>
+/// Grants coins for a watched rewarded video. The buttons are shown only when at least
+/// differenceInSeconds have passed since the last reward, and the default is 10800 s, which is 3
+/// hours.
+/// </summary>
+public class RewardsHandler : MonoBehaviour
+{
+
+    static RewardsHandler _Instance;
+
+    public bool useUnity = false;
+
+    public List<GameObject> rewardScreens = new List<GameObject>();
+    public List<GameObject> rewardButtons = new List<GameObject>();
+
+    public int rewardAmount;
+    public AudioClip rewardClip;
+
+    public GameObject rewardStartScreen;
+    public GameObject rewardOKView;
+    public GameObject rewardNOKView;
+    public GameObject lastActiveView;
+
+    public int differenceInSeconds = 10800;
+
+    private int total = 0;
+
+    public static RewardsHandler Instance
+    {
+        get
+        {
+            if (_Instance == null)
+                _Instance = FindObjectOfType<RewardsHandler>();
+            return _Instance;
+        }
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+
+        DateTime prefRewardTime = GetPrefString();
+
+        DateTime currentTime = DateTime.Now;
+
+        // The elapsed time is computed once here, so buttons registered later use this value until
+        // the scene reloads.
+        total = CalcTimeDiff(currentTime, prefRewardTime);
+
+        Debug.Log("Diff in seconds between: " + currentTime + " and " + prefRewardTime + " === " + total + " seconds.");
+
+    }
+
+    public void StartRewardVideo()
+    {
+
+        // When useUnity is false, AdManager is used, and nothing happens if no ad is ready.
+        if (!useUnity)
+        {
+            if (ALRORIOSingleton<AdManager>.I.isRewardedReady)
+            {
+
+                ALRORIOSingleton<AdManager>.I.ShowRewardedVideo();
+
+            }
+
+        }
+
+        else
+        {
+
+            ShowUnityRewardedAd();
+
+        }
+
+        Debug.Log("Reward Ad Show...");
+
+    }
+
+    public void TriggerReward()
+    {
+
+        rewardStartScreen.SetActive(false);
+        rewardOKView.SetActive(true);
+
+        SoundEffects(rewardClip);
+
+        MenuHandlerMainMenu.Instance.playerCoins += rewardAmount;
+        MenuHandlerMainMenu.Instance.coinsLabel.text = MenuHandlerMainMenu.Instance.playerCoins.ToString();
+
+        PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", MenuHandlerMainMenu.Instance.playerCoins);
+
+        foreach (GameObject button in rewardButtons)
+        {
+            button.SetActive(false);
+        }
+
+        // Stores the reward time so the cooldown starts from now.
+        string prefRewardTime = SetPrefString(DateTime.Now);
+        writePrefString(prefRewardTime);
+
+    }
+
+    private void SoundEffects(AudioClip sfxClip)
+    {
+
+        GameObject tempAudio;
+        tempAudio = new GameObject(sfxClip.name);
+
+        tempAudio.AddComponent<AudioSource>();
+
+        tempAudio.transform.parent = transform;
+        tempAudio.transform.localPosition = Vector3.zero;
+
+        tempAudio.GetComponent<AudioSource>().spatialBlend = 0.0f;
+        tempAudio.GetComponent<AudioSource>().volume = 0.8f;
+        tempAudio.GetComponent<AudioSource>().clip = sfxClip;
+        tempAudio.GetComponent<AudioSource>().Play();
+
+        // Destroys the temporary audio object once the clip ends.
+        Destroy(tempAudio, sfxClip.length);
+
+    }
+
+    public void RegisterButton(GameObject button)
+    {
+        rewardButtons.Add(button);
+        CheckButtonsStatus();
+    }
+
+    public void RegisterScreen(GameObject screen)
+    {
+        rewardScreens.Add(screen);
+    }
+
+    /// <summary>
+    /// Shows or hides every registered button together.
+    /// </summary>
+    void CheckButtonsStatus()
+    {
+
+        if (total >= differenceInSeconds)
+        {
+
+            foreach (GameObject button in rewardButtons)
+            {
+
+                button.SetActive(true);
+
+            }
+
+        }
+
+        else
+        {
+
+            foreach (GameObject button in rewardButtons)
+            {
+
+                button.SetActive(false);
+
+            }
+
+        }
+
+    }
+
+    public DateTime GetPrefString()
+    {
+
+        if (PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix() + "RewardVideoTime"))
+        {
+
+            string prefRewardTime = PlayerPrefs.GetString(VehicleList.Instance.getPrefsPrefix() + "RewardVideoTime");
+            // Expects the "d.M.yyyy.H.m.s" form written by SetPrefString. A malformed value
+            // throws.
+            string[] temp = prefRewardTime.Split('.');
+            int year = int.Parse(temp[2]);
+            int month = int.Parse(temp[1]);
+            int day = int.Parse(temp[0]);
+            int hour = int.Parse(temp[3]);
+            int minute = int.Parse(temp[4]);
+            int second = int.Parse(temp[5]);
+
+            DateTime result = new DateTime(year, month, day, hour, minute, second);
+
+            return result;
+        }
+
+        else {
+
+            // With no saved value, a fixed old date makes the elapsed time large, so the buttons
+            // show.
+            DateTime result = new DateTime(2017, 1, 1, 0, 0, 0);
+            return result;
+
+        }
+
+    }
+
+    public string SetPrefString(DateTime t)
+    {
+
+        int year = t.Year;
+        int month = t.Month;
+        int day = t.Day;
+        int hour = t.Hour;
+        int minute = t.Minute;
+        int second = t.Second;
+
+        string result = day + "." + month + "." + year + "." + hour + "." + minute + "." + second;
+        return result;
+
+    }
+
+    public void writePrefString(string s)
+    {
+
+        PlayerPrefs.SetString(VehicleList.Instance.getPrefsPrefix() + "RewardVideoTime", s);
+
+    }
+
+    /// <summary>
+    /// An approximate difference in seconds that treats every month as 30 days and every year as
+    /// 365. For example, Jan 31 23:00 to Feb 1 01:00 gives 30·86400 − 30·86400 + 2·3600 = 7200.
+    /// Negative per-field differences are allowed and balance out.
+    /// </summary>
+    public int CalcTimeDiff(DateTime now, DateTime before)
+    {
+
+        int yearVal = (now.Year - before.Year) * 60 * 60 * 24 * 365;
+        int monthVal = (now.Month - before.Month) * 60 * 60 * 24 * 30;
+        int dayVal = (now.Day - before.Day) * 60 * 60 * 24;
+        int hourVal = (now.Hour - before.Hour) * 60 * 60;
+        int minVal = (now.Minute - before.Minute) * 60;
+        int secondVal = (now.Second - before.Second);
+
+        int result = yearVal + monthVal + dayVal + hourVal + minVal + secondVal;
+        return result;
+
+    }
+
+    public void LoadStartWatchView(GameObject lastView)
+    {
+
+        rewardStartScreen.SetActive(true);
+        lastActiveView = lastView;
+        lastView.SetActive(false);
+
+    }
+
+    public void ShowUnityRewardedAd()
+    {
+
+        if (Advertisement.IsReady("rewardedVideo"))
+        {
+
+            var options = new ShowOptions { resultCallback = HandleShowResult };
+            Advertisement.Show("rewardedVideo", options);
+
+        }
+
+    }
+
+    public void ShowUnityAd()
+    {
+
+        if (Advertisement.IsReady("video"))
+        {
+
+            Advertisement.Show("video");
+
+        }
+
+    }
+
+    /// <summary>
+    /// Only a finished ad grants the reward. Skipped and failed ads give nothing.
+    /// </summary>
+    private void HandleShowResult(ShowResult result)
+    {
+        switch (result)
+        {
+
+            case ShowResult.Finished:
+                Debug.Log("The ad was successfully shown.");
+                TriggerReward();
+
+                break;
+
+            case ShowResult.Skipped:
+                Debug.Log("The ad was skipped before reaching the end.");
+                break;
+
+            case ShowResult.Failed:
+                Debug.LogError("The ad failed to be shown.");
+                break;
+
+        }
+    }
+
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+//used to set center of mass of the vehicle car
+//can be use with other vehicle controller
+
+public class SetCOM : MonoBehaviour {
+
+    public Transform COM;
+
+	// Use this for initialization
+	void Start () {
+
+        // Local COM position is scaled by this object's scale, so a child at z 1 on an object
+        // scaled by 2 gives z 2.
+        GetComponent<Rigidbody>().centerOfMass = new Vector3(
+            COM.transform.localPosition.x * transform.localScale.x,
+            COM.transform.localPosition.y * transform.localScale.y,
+            COM.transform.localPosition.z * transform.localScale.z);
+    }
+}
