@@ -1,11 +1,7 @@
-using GooglePlayGames.BasicApi.Events;
-using GooglePlayGames.BasicApi.Multiplayer;
 using UnityEngine;
 using System;
 using System.Text;
 using Prime31;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 
 /// <summary>
 /// Play Games session state. The multiplayer send methods only build UTF-8 payloads and never

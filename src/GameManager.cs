@@ -1,5 +1,4 @@
 using EVP;
-using GooglePlayGames;
 using System.Collections;
 using UnityEngine;
 

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//manager of the endless arena mode
+public class ArenaEndlessManager : MonoBehaviour {
+
+}//end ArenaEndlessManager

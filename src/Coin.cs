@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//marks a coin pickup
+public class Coin : MonoBehaviour {
+
+}//end Coin

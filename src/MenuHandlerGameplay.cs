@@ -1,0 +1,49 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Gameplay UI: counters, the gameplay, win and game over canvases, and shared sound clips.
+/// </summary>
+public class MenuHandlerGameplay : MonoBehaviour {
+
+    private static MenuHandlerGameplay _Instance;
+    /// <summary>
+    /// Found once on first use and cached.
+    /// </summary>
+    public static MenuHandlerGameplay Instance
+    {
+        get
+        {
+            if (_Instance == null)
+            {
+                _Instance = GameObject.FindObjectOfType<MenuHandlerGameplay>();
+            }
+            return _Instance;
+        }
+    }
+
+    [Header("Labels")]
+    public Text coinsNumberLabel;       //"collected / total" coins
+    public Text ringsNumberLabel;       //"passed / total" rings
+
+    [Header("Canvases")]
+    public GameObject gameplayCanvas;
+    public GameObject gamewinCanvas;
+    public GameObject gameoverCanvas;
+
+    [Header("Sound FX")]
+    public AudioClip blastSFX;
+    public AudioClip coinsSFX;
+    public AudioClip batterySFX;
+
+    public void EnableMenu(GameObject g)
+    {
+        g.SetActive(true);      //show menu
+    }//end EnableMenu
+
+    public void DisableMenu(GameObject g)
+    {
+        g.SetActive(false);     //hide menu
+    }//end DisableMenu
+
+}//end MenuHandlerGameplay
