@@ -43,7 +43,7 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
 
     public void SubmitScoreForLeaderboard(string lid, int score)
     {
-
+        PlayGameServices.submitScore(lid, score, "");
     }
 
     public void ShowLeaderboards()

@@ -133,7 +133,7 @@ public class GameManager : ALRORIOSingleton<GameManager> {
 
     private void Start() {
 
-        inGame = false;
+        inGame = true;
 
 
         if (isRace) {

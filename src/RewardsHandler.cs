@@ -228,21 +228,12 @@ public class RewardsHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// An approximate difference in seconds that treats every month as 30 days and every year as
-    /// 365. For example, Jan 31 23:00 to Feb 1 01:00 gives 30·86400 − 30·86400 + 2·3600 = 7200.
-    /// Negative per-field differences are allowed and balance out.
+    /// The real seconds between the two times. For example, Jan 31 23:00 to Feb 1 01:00 gives 7200.
     /// </summary>
     public int CalcTimeDiff(DateTime now, DateTime before)
     {
 
-        int yearVal = (now.Year - before.Year) * 60 * 60 * 24 * 365;
-        int monthVal = (now.Month - before.Month) * 60 * 60 * 24 * 30;
-        int dayVal = (now.Day - before.Day) * 60 * 60 * 24;
-        int hourVal = (now.Hour - before.Hour) * 60 * 60;
-        int minVal = (now.Minute - before.Minute) * 60;
-        int secondVal = (now.Second - before.Second);
-
-        int result = yearVal + monthVal + dayVal + hourVal + minVal + secondVal;
+        int result = (int)(now - before).TotalSeconds;
         return result;
 
     }

@@ -98,8 +98,7 @@ public class Showroom : MonoBehaviour {
     {
         warMode = status;
 
-        // Stores 1 whatever the status, so setting false does not clear the saved flag.
-        PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "WarMode", 1);
+        PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "WarMode", status ? 1 : 0);
 
     }
 

@@ -279,9 +279,9 @@ public class ShowroomHandler : MonoBehaviour {
 
 	public void BuyVehicle()
 	{
-		// Any one of the three tests unlocks, whichever mode is set; only cash mode takes away the
-		// price.
-		if(currentBestTime >= vehiclePrices[carIndex] || unlockedLevelCount >= vehiclePrices[carIndex] || playerCoins >= vehiclePrices[carIndex])
+		// Each counter counts only in its own mode (stars and cash both read playerCoins); only cash
+		// mode takes away the price.
+		if((unlockByTime && currentBestTime >= vehiclePrices[carIndex]) || (unlockByLevel && unlockedLevelCount >= vehiclePrices[carIndex]) || ((unlockByStars || unlockByCash) && playerCoins >= vehiclePrices[carIndex]))
 		{
 			notEnoughCoins.SetActive(false);
 			PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "OwnedCarIndex" + carIndex.ToString(), 1);

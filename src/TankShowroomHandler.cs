@@ -265,8 +265,8 @@ public class TankShowroomHandler : MonoBehaviour {
 
 		int arrayIndex = carIndex - 100;
 
-		// The check passes if any one of the three counters reaches the threshold.
-		if (currentBestTime >= vehiclePrices [arrayIndex] || unlockedLevelCount >= vehiclePrices [arrayIndex] || playerCoins >= vehiclePrices[arrayIndex]) {
+		// Each counter counts only in its own mode; stars and cash are both kept in playerCoins.
+		if ((unlockByTime && currentBestTime >= vehiclePrices [arrayIndex]) || (unlockByLevel && unlockedLevelCount >= vehiclePrices [arrayIndex]) || ((unlockByStars || unlockByCash) && playerCoins >= vehiclePrices[arrayIndex])) {
 			notEnoughCoins.SetActive(false);
 
 			// Saved under the array slot, matching the key Start reads.
@@ -279,6 +279,7 @@ public class TankShowroomHandler : MonoBehaviour {
 				// a restart.
 				int playerCoins_ = MenuHandlerMainMenu.Instance.playerCoins - vehiclePrices [arrayIndex];
 				MenuHandlerMainMenu.Instance.playerCoins = playerCoins_;
+				playerCoins = playerCoins_;
 				PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", playerCoins_);
 
 				infoLabel.text = "Current cash earned: $" + playerCoins_;

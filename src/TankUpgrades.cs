@@ -14,12 +14,12 @@ public class TankUpgrades : MonoBehaviour {
 		vc = GetComponent<EVP.VehicleController>();
 
 
-		int carIndex = 0;
+		int carIndex = PlayerPrefs.GetInt (VehicleList.Instance.getPrefsPrefix () + "CarIndex");
 
 
 		float currentSpeedUpgradeValue = 0f;
-		if (PlayerPrefs.HasKey (VehicleList.Instance.getPrefsPrefix() + "TankSpeedValue_" + carIndex.ToString ())) {
-			currentSpeedUpgradeValue = PlayerPrefs.GetFloat (VehicleList.Instance.getPrefsPrefix() + "TankSpeedValue_" + carIndex.ToString ());
+		if (PlayerPrefs.HasKey (VehicleList.Instance.getPrefsPrefix() + "SpeedValue_" + carIndex.ToString ())) {
+			currentSpeedUpgradeValue = PlayerPrefs.GetFloat (VehicleList.Instance.getPrefsPrefix() + "SpeedValue_" + carIndex.ToString ());
 		}
 			Debug.Log ("currentSpeedUpgradeValue=" + currentSpeedUpgradeValue);
 			// Zero is taken to mean "no upgrade stored", so the prefab's own top speed stays.
@@ -51,9 +51,11 @@ public class TankUpgrades : MonoBehaviour {
 		if (PlayerPrefs.HasKey (VehicleList.Instance.getPrefsPrefix () + "AimSpeedValue_" + carIndex.ToString ())) {
 			currentAimUpgradeValue = PlayerPrefs.GetFloat (VehicleList.Instance.getPrefsPrefix () + "AimSpeedValue_" + carIndex.ToString ());
 		}
-		// Both values must be set; if either is missing or zero, neither is applied.
-		if(currentForceUpgradeValue != 0 && currentAimUpgradeValue != 0){
+		// Each value is applied when it is saved; a missing or zero one leaves the prefab's value.
+		if(currentForceUpgradeValue != 0){
 			tsf.shellForce = currentForceUpgradeValue;
+		}
+		if(currentAimUpgradeValue != 0){
 			turret.turretDegreesPerSecond = currentAimUpgradeValue;
 		}
 

@@ -205,8 +205,9 @@ public class TuningHandler : ALRORIOSingleton<TuningHandler> {
 	public void BuySelectedPart(){
 		Debug.Log("Bought: "+selectedPart.name+", partIndex: "+selectedPart.activePartIndex+", price: "+selectedPart.partChangePrice);
 
-		// Coins are deducted and saved first. The chosen part is then stored under
-		// selectedCarIndex plus the part object's name.
+		// Coins are deducted and saved first. The chosen part is then stored under the shown car's
+		// index, which TuningPart reads, plus the part object's name.
+		selectedCarIndex = ShowroomHandler.Instance.carIndex;
 		MenuHandlerMainMenu.Instance.playerCoins -= selectedPart.partChangePrice;
 		PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix()+"PlayerCoins", MenuHandlerMainMenu.Instance.playerCoins);
 		PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix()+"_carIndex_"+selectedCarIndex+"_part_"+selectedPart.gameObject.name,selectedPart.activePartIndex);

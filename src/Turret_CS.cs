@@ -444,12 +444,13 @@ public class Turret_CS : MonoBehaviour {
             foreach (Transform tran in vam.activeAiTransforms)
             {
 
-                activeAiDistances[uniI] = (tran.position - transform.position).sqrMagnitude;
+                activeAiDistances[uniI] = tran.GetComponent<VoxelDamageManager>().isDead ? Mathf.Infinity : (tran.position - transform.position).sqrMagnitude;
                 uniI++;
 
             }
 
             float minTransformVal = MinValue(activeAiDistances);
+            currentTargetDistance = minTransformVal;
 
             int indToGet = 0;
 
@@ -458,9 +459,7 @@ public class Turret_CS : MonoBehaviour {
             foreach (float dist in activeAiDistances)
             {
 
-                // On a distance tie the last live match wins. If the nearest one is dead, indToGet
-                // stays 0 and currentTargetDistance keeps its previous value, so a stale in-range
-                // value can still pick index 0.
+                // Dead AIs count as infinitely far. On a distance tie the last live match wins.
                 if (dist == minTransformVal)
                 {
 

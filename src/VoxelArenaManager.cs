@@ -70,7 +70,6 @@ public class VoxelArenaManager : MonoBehaviour {
 		
 		// Runs as a coroutine because the player object is read only after a 0.5 s wait.
 		StartCoroutine(PreparePlayerValues());							    //start IEnumerator method for players vdm
-        PoolAllCars();                                                      //pool all cars
         currentWave = 1;                                                    //wave is one
         currentOpponentCount = 0;                                           //set current and total opponent to zero
         deadOpponentCount = 0;
@@ -94,6 +93,7 @@ public class VoxelArenaManager : MonoBehaviour {
         {
             this.spawnDelay = spawnIndex;
         }//end if
+        PoolAllCars();                                                      //pool all cars
 
         int warMode = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "WarMode");    //war mode flag
 
@@ -223,9 +223,8 @@ public class VoxelArenaManager : MonoBehaviour {
 
     void ActivateNewOpponent(GameObject g)
     {
-        // The int upper bound is exclusive and childCount - 1 is passed, so the last spawn point
-        // is never picked.
-        int spawnIndex = UnityEngine.Random.Range(0, spawnPositionsParent.childCount - 1);  //get spawn position
+        // The int upper bound is exclusive, so every spawn point can be picked.
+        int spawnIndex = UnityEngine.Random.Range(0, spawnPositionsParent.childCount);  //get spawn position
         g.transform.position = spawnPositions[spawnIndex].position;                         //set the carToActivate position
         g.transform.rotation = spawnPositions[spawnIndex].rotation;                         //and rotation
 
@@ -344,19 +343,18 @@ public class VoxelArenaManager : MonoBehaviour {
     }//end ShowGreenLabel
 
     /// <summary>
-    /// The division is integer before CeilToInt, so it rounds down. Example: 20 becomes 6 at /3 and
-    /// 3 at /6. In war mode it is then divided by 1.5, so 6 becomes 4. Amounts below 3 (or 6) add
-    /// nothing.
+    /// The amount is divided as a float and rounded up. Example: 20 becomes 7 at /3 and 4 at /6. In
+    /// war mode it is then divided by 1.5, so 7 becomes 5.
     /// </summary>
     public void UpdateScore(int amount)
     {
         if (isItSpecial == "Yes")                                   //if special vehicle
         {
-            amount = Mathf.CeilToInt(amount / 6);                   //decrease score amount more
+            amount = Mathf.CeilToInt(amount / 6f);                   //decrease score amount more
         }//end if
         else
         {
-            amount = Mathf.CeilToInt(amount / 3);                   //else decrease score amount
+            amount = Mathf.CeilToInt(amount / 3f);                   //else decrease score amount
         }//end else
 
         if (isItWar)

@@ -110,10 +110,10 @@ public class VoxelDamageManager : MonoBehaviour {
         if (col.transform.root.GetComponent<Rigidbody>() != null && isSuperBounceOn) //if car collides with an object with rigidbody and its super bounce mode
         {
             // Returns before the exploder runs, so an AI in super bounce mode takes no voxel
-            // damage from hitting the player, and isCollided stays true until the next
-            // ReEnableCollision.
+            // damage from hitting the player; collision opens again after the usual delay.
             if (isPlayer == false && col.transform.root.tag == "Player")    //AI hitting the player gets no bounce
             {
+                StartCoroutine(ReEnableCollision());
                 return;
             }//end if
 
@@ -271,11 +271,10 @@ public class VoxelDamageManager : MonoBehaviour {
             ALRORIOSingleton<SimulatorManager>.I.GetComponent<VoxelArenaManager>().UpdateScore(amount); //increment player score
         }//end if
 
-        // This path skips the isDead check in GameOverPlayerDied, so repeated hits past totalHP
-        // can start the game-over coroutine more than once.
+        // GameOverPlayerDied's isDead check lets repeated hits past totalHP end the game once.
         if (destroyedChunks >= totalHP && isPlayer) //if player is destroyed
         {
-            StartCoroutine(GameOverByPlayerDeath());    //end game
+            GameOverPlayerDied();                       //end game
         }//end if
 
         // Smoke starts above half of totalHP, so smokeDamageAmount is not used here.

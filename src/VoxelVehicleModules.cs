@@ -25,6 +25,8 @@ public class VoxelVehicleModules : MonoBehaviour
 	{
 		//assigning reference to VoxelModuleManager class
 		vmm = FindObjectOfType(typeof(VoxelModuleManager)) as VoxelModuleManager;
+		CheckForActiveModules();
+		SetUpActiveModules();
 	}
 	
 	//main method for checking active (set) modules
