@@ -205,6 +205,7 @@ namespace UnityEngine
 
         internal static void Added(Component c)
         {
+            SerializedDefaults(c);
             Behaviour b = c as Behaviour;
             if (b == null) return;
             behaviours.Add(b);
@@ -343,6 +344,27 @@ namespace UnityEngine
             behaviours.RemoveAll(b => b.destroyed);
             coroutines.RemoveAll(c => c.done);
             invocations.RemoveAll(i => i.cancelled || i.owner.destroyed);
+        }
+
+        // As Unity's serialiser does, a script's serialised fields start as "", empty arrays and
+        // lists, and new instances of serialisable classes; object references stay null.
+        static void SerializedDefaults(object target)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsNotSerialized || f.IsInitOnly || f.GetValue(target) != null) continue;
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(target, "");
+                    else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                        && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                        f.SetValue(target, Activator.CreateInstance(ft, true));
+                }
+            }
         }
 
         // ---------------------------------------------------------------- cloning
