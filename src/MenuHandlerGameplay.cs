@@ -4,23 +4,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Gameplay UI: counters, the gameplay, win and game over canvases, and shared sound clips.
 /// </summary>
-public class MenuHandlerGameplay : MonoBehaviour {
-
-    private static MenuHandlerGameplay _Instance;
-    /// <summary>
-    /// Found once on first use and cached.
-    /// </summary>
-    public static MenuHandlerGameplay Instance
-    {
-        get
-        {
-            if (_Instance == null)
-            {
-                _Instance = GameObject.FindObjectOfType<MenuHandlerGameplay>();
-            }
-            return _Instance;
-        }
-    }
+public class MenuHandlerGameplay : ALRORIOSingleton<MenuHandlerGameplay> {
 
     [Header("Labels")]
     public Text coinsNumberLabel;       //"collected / total" coins

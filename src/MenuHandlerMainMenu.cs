@@ -5,23 +5,7 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// Main menu: keeps the player's coins and stores the chosen vehicle before a level loads.
 /// </summary>
-public class MenuHandlerMainMenu : MonoBehaviour {
-
-    private static MenuHandlerMainMenu _Instance;
-    /// <summary>
-    /// Found once on first use and cached.
-    /// </summary>
-    public static MenuHandlerMainMenu Instance
-    {
-        get
-        {
-            if (_Instance == null)
-            {
-                _Instance = GameObject.FindObjectOfType<MenuHandlerMainMenu>();
-            }
-            return _Instance;
-        }
-    }
+public class MenuHandlerMainMenu : ALRORIOSingleton<MenuHandlerMainMenu> {
 
     public int playerCoins;         //coins the player owns
     public Text coinsLabel;         //label showing playerCoins

@@ -3,23 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Holds every vehicle prefab of the game and the prefix put in front of every PlayerPrefs key.
 /// </summary>
-public class VehicleList : MonoBehaviour {
-
-    private static VehicleList _Instance;
-    /// <summary>
-    /// Found once on first use and cached.
-    /// </summary>
-    public static VehicleList Instance
-    {
-        get
-        {
-            if (_Instance == null)
-            {
-                _Instance = GameObject.FindObjectOfType<VehicleList>();
-            }
-            return _Instance;
-        }
-    }
+public class VehicleList : ALRORIOSingleton<VehicleList> {
 
     public string prefsPrefix;              //prefix of every PlayerPrefs key, set in the scene
 
