@@ -106,6 +106,7 @@ namespace UnityEngine
             finally { building = false; }
             foreach (GameObject g in objects.ToArray())
                 if (g.InScene && g.transform.parentTransform == null) Refresh(g);
+            RunDestroys();
         }
 
         /// <summary>A prefab: an object kept out of the scene (no callbacks, not found by Find).</summary>
