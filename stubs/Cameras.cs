@@ -11,12 +11,9 @@ public class SmootherFollow : MonoBehaviour
     public float angleX;
     public float angleY;
 
-    // Test side: how many times ChangeTarget was called.
-    public int targetChanges;
-
+    // The camera would start gliding to its new target; nothing moves here.
     public void ChangeTarget()
     {
-        targetChanges++;
     }
 }
 

@@ -13,11 +13,9 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public bool isKinematic;
-        public bool useGravity = true;
         public float mass = 1f;
         public Vector3 centerOfMass;
 
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
@@ -30,10 +28,6 @@ namespace UnityEngine
             }
         }
 
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
-        {
-            AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force);
-        }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
         {
             AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force);
@@ -57,7 +51,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        public Rigidbody attachedRigidbody { get { return transform.root.GetComponent<Rigidbody>(); } }
     }
 
     public class BoxCollider : Collider { }
@@ -70,7 +63,6 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point;
-        public Vector3 normal;
     }
 
     // What the host hands to OnCollisionEnter: the other collider and where they touched.
@@ -78,17 +70,15 @@ namespace UnityEngine
     {
         public Collider collider;
         public ContactPoint[] contacts;
-        public Vector3 relativeVelocity;
 
         public Collision(Collider other, Vector3 point)
         {
             collider = other;
-            contacts = new[] { new ContactPoint { point = point, normal = Vector3.up } };
+            contacts = new[] { new ContactPoint { point = point } };
         }
 
         public Transform transform { get { return collider.transform; } }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public class Shader : Object
@@ -134,7 +124,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
     }
 
     public class Renderer : Component
@@ -157,12 +146,6 @@ namespace UnityEngine
             }
             set { sharedMaterials = value; ownMaterials = true; }
         }
-        public Material sharedMaterial
-        {
-            get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
-            set { sharedMaterials = new[] { value }; }
-        }
-        public Material material { get { Material[] m = materials; return m.Length > 0 ? m[0] : null; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -186,7 +169,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float spatialBlend;
-        public bool loop;
         [NonSerialized] bool playing;
         [NonSerialized] double startedAt;
 
@@ -203,7 +185,7 @@ namespace UnityEngine
             get
             {
                 return playing && clip != null && isActiveAndEnabled
-                    && (loop || Time.realClock - startedAt < clip.length);
+                    && Time.realClock - startedAt < clip.length;
             }
         }
     }

@@ -9,22 +9,17 @@ namespace UnityEngine
     public static class Time
     {
         internal static double clock, sinceLevelLoad, realClock;
-        internal static float delta, realDelta;
+        internal static float delta;
         internal static int frames;
 
         public static float timeScale = 1f;
         public static float deltaTime { get { return delta; } }
-        public static float unscaledDeltaTime { get { return realDelta; } }
         public static float time { get { return (float)clock; } }
-        public static float unscaledTime { get { return (float)realClock; } }
-        public static float realtimeSinceStartup { get { return (float)realClock; } }
         public static float timeSinceLevelLoad { get { return (float)sinceLevelLoad; } }
         public static float fixedDeltaTime = 0.02f;
-        public static int frameCount { get { return frames; } }
 
         internal static void Advance(float realSeconds)
         {
-            realDelta = realSeconds;
             delta = realSeconds * timeScale;
             clock += delta;
             sinceLevelLoad += delta;
@@ -35,7 +30,7 @@ namespace UnityEngine
         internal static void ResetClock()
         {
             clock = sinceLevelLoad = realClock = 0;
-            delta = realDelta = 0f;
+            delta = 0f;
             frames = 0;
             timeScale = 1f;
         }
@@ -44,13 +39,9 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
-        public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
         public static void LogException(Exception e) { Write("Exception: ", e); }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
 
         static void Write(string kind, object message)
         {
@@ -80,16 +71,12 @@ namespace UnityEngine
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
     }
 
     public static class Application
     {
         public static int targetFrameRate = -1;
-        public static bool isPlaying { get { return true; } }
         public static int loadedLevel { get { return EngineHost.ActiveSceneIndex; } }
-        public static string loadedLevelName { get { return EngineHost.ActiveSceneName; } }
-        public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
     }
 
@@ -108,7 +95,6 @@ namespace UnityEngine
             hitInfo = default(RaycastHit);
             return false;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return false; }
     }
 
     public struct LayerMask
@@ -123,8 +109,6 @@ namespace UnityEngine
             layers.Add(layerName);
             return layers.Count - 1;
         }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < layers.Count ? layers[layer] : ""; }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]

@@ -15,25 +15,18 @@ namespace UnityEngine.Events
         List<UnityAction> Calls { get { return calls ?? (calls = new List<UnityAction>()); } }
 
         public void AddListener(UnityAction call) { Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { Calls.Remove(call); }
-        public void RemoveAllListeners() { Calls.Clear(); }
         public void Invoke() { foreach (UnityAction call in Calls.ToArray()) call(); }
     }
 }
 
 namespace UnityEngine.UI
 {
-    public class Graphic : MonoBehaviour
-    {
-        public Color color = Color.white;
-    }
-
-    public class Text : Graphic
+    public class Text : MonoBehaviour
     {
         public string text = "";
     }
 
-    public class Image : Graphic
+    public class Image : MonoBehaviour
     {
         public Sprite sprite;
     }
@@ -41,23 +34,11 @@ namespace UnityEngine.UI
     [Serializable]
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, disabledColor;
-        public float colorMultiplier, fadeDuration;
+        public Color normalColor, disabledColor;
 
         public static ColorBlock defaultColorBlock
         {
-            get
-            {
-                return new ColorBlock
-                {
-                    normalColor = Color.white,
-                    highlightedColor = new Color(0.96f, 0.96f, 0.96f),
-                    pressedColor = new Color(0.78f, 0.78f, 0.78f),
-                    disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
-                    colorMultiplier = 1f,
-                    fadeDuration = 0.1f
-                };
-            }
+            get { return new ColorBlock { normalColor = Color.white, disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) }; }
         }
     }
 
@@ -78,20 +59,19 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         float current;
-        float min, max = 1f;
+        float max = 1f;
         bool whole;
 
-        public float minValue { get { return min; } set { min = value; this.value = current; } }
         public float maxValue { get { return max; } set { max = value; this.value = current; } }
         public bool wholeNumbers { get { return whole; } set { whole = value; this.value = current; } }
 
-        // Kept between minValue and maxValue, and rounded when wholeNumbers is on.
+        // Kept between 0 and maxValue, and rounded when wholeNumbers is on.
         public float value
         {
             get { return current; }
             set
             {
-                float v = Mathf.Clamp(value, min, max);
+                float v = Mathf.Clamp(value, 0f, max);
                 current = whole ? Mathf.Round(v) : v;
             }
         }
