@@ -28,7 +28,6 @@ namespace UnityEngine
         static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
         static bool building, inFrame;
         static int pendingScene = -1;
-        static int counter;
 
         /// <summary>Exceptions thrown by scripts inside callbacks; Unity logs them and goes on.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -70,12 +69,6 @@ namespace UnityEngine
             foreach (KeyValuePair<int, KeyValuePair<string, Action>> s in scenes)
                 if (s.Value.Key == name) return s.Key;
             return -1;
-        }
-
-        internal static string SceneName(int index)
-        {
-            KeyValuePair<string, Action> scene;
-            return scenes.TryGetValue(index, out scene) ? scene.Key : null;
         }
 
         // A script's request: the scene changes at the end of the frame, as in Unity.
@@ -198,10 +191,9 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- objects and activity
 
-        internal static int Register(GameObject g)
+        internal static void Register(GameObject g)
         {
             objects.Add(g);
-            return counter++;
         }
 
         internal static void Added(Component c)
@@ -584,12 +576,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float rate)
         {
             invocations.Add(new Invocation { owner = owner, method = method, next = Time.clock + delay, rate = rate });
-        }
-
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
-        {
-            foreach (Invocation i in invocations)
-                if (ReferenceEquals(i.owner, owner) && (method == null || i.method == method)) i.cancelled = true;
         }
 
         static void RunInvocations()

@@ -57,7 +57,6 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Component> components = new List<Component>();
         [NonSerialized] internal bool isPrefab;
         [NonSerialized] internal bool activeFlag = true;
-        [NonSerialized] internal readonly int order;
         public string tag = "Untagged";
         public int layer;
 
@@ -65,7 +64,7 @@ namespace UnityEngine
         {
             this.name = name;
             components.Add(new Transform { go = this });
-            order = EngineHost.Register(this);
+            EngineHost.Register(this);
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
