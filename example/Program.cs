@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Plays Unity's part: loads the showroom, picks a vehicle and level 1 the way the menu's buttons do,
@@ -68,6 +69,8 @@ public static class Program
         Console.WriteLine("opponents active: " + arena.currentOpponentCount + ", crushed: " + arena.deadOpponentCount);
         Console.WriteLine("total damage: $" + arena.totalDamage + ", player HP: " + (player.totalHP - player.destroyedChunks) + " / " + player.totalHP);
         Console.WriteLine("coins: " + PlayerPrefs.GetInt(Scenes.Prefix + "PlayerCoins"));
+        if (MenuHandlerGameplay.Instance.gameoverCanvas.activeSelf)
+            Console.WriteLine(MenuHandlerGameplay.Instance.gameoverCanvas.GetComponentInChildren<Text>().text);
         Console.WriteLine("script exceptions: " + EngineHost.Exceptions.Count);
         return EngineHost.Exceptions.Count == 0 ? 0 : 1;
     }
@@ -80,7 +83,7 @@ public static class Program
         foreach (Transform ai in SimulatorManager.I.GetComponent<VoxelArenaManager>().activeAiTransforms)
         {
             VoxelDamageManager vdm = ai.GetComponent<VoxelDamageManager>();
-            if (vdm.isDead) continue;
+            if (vdm.isDead || !vdm.isActive) continue;
             GameObject aiBody = ai.Find("Body").gameObject, playerBody = player.transform.Find("Body").gameObject;
             Vector3 point = (ai.position + player.transform.position) / 2f;
             ai.gameObject.SendMessage("OnCollisionEnter", new Collision(playerBody.GetComponent<Collider>(), point), SendMessageOptions.DontRequireReceiver);

@@ -262,6 +262,7 @@ public static class Scenes
         Label("Total", hud.gamewinCanvas.transform).gameObject.AddComponent<DisplayTotal>();
         hud.gamewinCanvas.SetActive(false);
         hud.gameoverCanvas = Obj("GameOverCanvas", canvas.transform);
+        Label("EndText", hud.gameoverCanvas.transform).gameObject.AddComponent<GameOverInfo>();
         hud.gameoverCanvas.SetActive(false);
         hud.blastSFX = Clip("Blast");
         hud.coinsSFX = Clip("Coins", 0.5f);
@@ -303,6 +304,8 @@ public static class Scenes
         PowerUpManagerVoxel powerUps = sim.AddComponent<PowerUpManagerVoxel>();
         powerUps.healthDropChance = 30;
         powerUps.healthPowerUp = EngineHost.Prefab("HealthDrop");
+        powerUps.healthPowerUp.AddComponent<BoxCollider>().isTrigger = true;
+        powerUps.healthPowerUp.AddComponent<MeshRenderer>();
         powerUps.healthPowerUp.AddComponent<PowerUpVoxel>().giveHealth = true;
 
         GameObject pickups = Obj("PowerUps");

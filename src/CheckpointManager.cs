@@ -42,7 +42,7 @@ public class CheckpointManager : MonoBehaviour
 
     /// <summary>
     /// Moves to the next checkpoint and stops at the last one, so extra passes stay at
-    /// totalCheckPoints.
+    /// totalCheckPoints. GameManager respawns the car at that checkpoint.
     /// </summary>
     public void UpdateCheckpointIndex()
     {
@@ -53,6 +53,8 @@ public class CheckpointManager : MonoBehaviour
         {
             lastSpotPassedIndex = totalCheckPoints;
         }
+
+        ALRORIOSingleton<GameManager>.I.lastCheckpointSpawnPoint = checkpoints[lastSpotPassedIndex];
 
     }
 

@@ -634,9 +634,7 @@ public class GameManager : ALRORIOSingleton<GameManager> {
     }
 
     private void Update() {
-        if (sendScoreAtFail) {
-            playerTime = ALRORIOSingleton<TimeManager>.I.getTimePassed();
-        }
+        playerTime = ALRORIOSingleton<TimeManager>.I.getTimePassed();
 
         // The brake is held every frame until the start lights finish, so the player cannot move
         // early.

@@ -226,7 +226,7 @@ public class VehicleWeaponModule : MonoBehaviour
 	
 	/// <summary>
 	/// Reads this car's upgrade levels. Without a CarIndex key car 0 is used, and a missing upgrade
-	/// key reads as 0.
+	/// key means no upgrade: 100 percent damage and ammo, the turret's own aim speed and range.
 	/// </summary>
 	void ApplyUpgradeValues()
 	{
@@ -241,10 +241,10 @@ public class VehicleWeaponModule : MonoBehaviour
 			currentCarIndex = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "CarIndex");
 		}
 
-		currentAimUpgradeValue = PlayerPrefs.GetFloat(VehicleList.Instance.getPrefsPrefix() + "AimSpeedValue_" + currentCarIndex.ToString());
-		currentDamageUpgradeValue = PlayerPrefs.GetFloat(VehicleList.Instance.getPrefsPrefix() + "DamageValue_" + currentCarIndex.ToString());
-		currentAmmoUpgradeValue = PlayerPrefs.GetFloat(VehicleList.Instance.getPrefsPrefix() + "AmmoValue_" + currentCarIndex.ToString());
-		currentRangeUpgradeValue = PlayerPrefs.GetFloat(VehicleList.Instance.getPrefsPrefix() + "RangeValue_" + currentCarIndex.ToString());
+		currentAimUpgradeValue = PlayerPrefs.GetFloat(VehicleList.Instance.getPrefsPrefix() + "AimSpeedValue_" + currentCarIndex.ToString(), turret.turretDegreesPerSecond);
+		currentDamageUpgradeValue = PlayerPrefs.GetFloat(VehicleList.Instance.getPrefsPrefix() + "DamageValue_" + currentCarIndex.ToString(), 100f);
+		currentAmmoUpgradeValue = PlayerPrefs.GetFloat(VehicleList.Instance.getPrefsPrefix() + "AmmoValue_" + currentCarIndex.ToString(), 100f);
+		currentRangeUpgradeValue = PlayerPrefs.GetFloat(VehicleList.Instance.getPrefsPrefix() + "RangeValue_" + currentCarIndex.ToString(), turret.maxTargetingDistance);
 	
 		SetUpgradeValues();
 	}

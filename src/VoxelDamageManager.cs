@@ -175,7 +175,6 @@ public class VoxelDamageManager : MonoBehaviour {
     public void AIisDead()                  //called when AI is dead
     {
         isDead = true;                      //set its state
-        isActive = false;                   //isActive is false, therefore recyle it
 
         explosionParticle.SetActive(true);  //explosion particles
         fireParticle.SetActive(true);
@@ -188,9 +187,9 @@ public class VoxelDamageManager : MonoBehaviour {
 
     void AddTimeForCrash()      //called when AI is dead
     {
-        // Only "No" grants time, so a missing key gives no bonus.
+        // Only "No" grants time, so a missing key gives no bonus; a run with no time limit gets none.
         string isItSpecial = PlayerPrefs.GetString(VehicleList.Instance.getPrefsPrefix() + "isSpecial");    //no time bonus for special cars
-        if (isItSpecial == "No")        //if its not special
+        if (isItSpecial == "No" && ALRORIOSingleton<TimeManager>.I.timeToComplete > 0)        //if its not special and the clock counts down
         {
             StartCoroutine(AddTimeForCrashDelayed());   //yield it a bit to add time
         }//end if

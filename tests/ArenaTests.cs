@@ -85,11 +85,14 @@ public class ArenaTests : GameTest
         NoScriptErrors();
     }
 
+    // Mend: only a car run with a time limit (survival) gets the time bonus.
     [Theory]
-    [InlineData("No", 0)]
-    [InlineData("Yes", 100)]
-    public void CrushedOpponentIsCountedGivesTimeOnlyInACarAndComesBackWholeAfter16AndAHalfSeconds(string special, int car)
+    [InlineData("No", 0, "Yes")]
+    [InlineData("No", 0, "No")]
+    [InlineData("Yes", 100, "No")]
+    public void CrushedOpponentIsCountedGivesTimeOnlyInATimedCarRunAndComesBackWholeAfter16AndAHalfSeconds(string special, int car, string survival)
     {
+        PlayerPrefs.SetString(P + "isSurvival", survival);
         Transform ai = ArenaWith(1, special, car)[0];
         Run(1f);
         SimulatorManager.I.GetComponent<PowerUpManagerVoxel>().healthDropChance = 100;
@@ -105,8 +108,9 @@ public class ArenaTests : GameTest
         Assert.Equal("Opponent crushed!", Vam.redTextLabel.GetComponentInChildren<Text>().text);
         Assert.True(driver.navigator.isStopped);
         Run(1.3f);
-        if (special == "No") Assert.InRange(TimeManager.I.timeToComplete - clock, 1f, 14f);
+        if (special == "No" && survival == "Yes") Assert.InRange(TimeManager.I.timeToComplete - clock, 1f, 14f);
         else Assert.Equal(clock, TimeManager.I.timeToComplete);
+        Assert.True(GameManager.I.inGame);
         Run(15f);
         Assert.True(v.isDead);
         Assert.Equal(1, Vam.currentOpponentCount);
@@ -118,7 +122,27 @@ public class ArenaTests : GameTest
         Assert.False(driver.navigator.isStopped);
         Assert.True(driver.enabled);
         Assert.Equal(0, Vam.currentOpponentCount);
-        Assert.Equal(spot, GameObject.Find("HealthDrop(Clone)").transform.position);
+        GameObject drop = GameObject.Find("HealthDrop(Clone)");
+        Assert.Equal(spot, drop.transform.position);
+        drop.SendMessage("OnTriggerEnter", Hit(Player));
+        Run(0.6f);
+        Assert.Null(GameObject.Find("HealthDrop(Clone)"));
+        NoScriptErrors();
+    }
+
+    // Mend: a wreck stays active until it is recycled, so it is not sent in again while dead.
+    [Fact]
+    public void CrushedOpponentKeepsItsSlotUntilRecycled()
+    {
+        Transform ai = ArenaWith(1)[0];
+        Vam.maxOpponents = 2;
+        Vdm(ai).AIisDead();
+        Vector3 wreck = ai.position;
+        Run(1f);
+        Assert.Equal(2, Vam.currentOpponentCount);
+        Assert.Contains(Vam.activeAiTransforms, t => t == ai);
+        Assert.DoesNotContain(Vam.inactiveAiTransforms, t => t == ai);
+        Assert.Equal(wreck, ai.position);
         NoScriptErrors();
     }
 
@@ -318,6 +342,25 @@ public class ArenaTests : GameTest
         Assert.Equal(90f, module.turret.turretDegreesPerSecond);
         Assert.Equal(40f, module.turret.maxTargetingDistance);
         return module;
+    }
+
+    // Mend: with no upgrade bought, the module keeps the turret's own aim and range and a full clip.
+    [Fact]
+    public void WeaponModuleWithoutUpgradesKeepsTheTurretsOwnValuesAndTargets()
+    {
+        VehicleWeaponModule w = null;
+        Transform ai = ArenaWith(1, extra: () =>
+        {
+            VehicleList.Instance.playerCars[2].transform.Find("TurretBase/Turret/Gun/Bullet").gameObject.AddComponent<csGunBullet>();
+            w = Scenes.Obj("WeaponModule").AddComponent<VehicleWeaponModule>();
+        }, car: 2)[0];
+        Assert.Equal(270f, w.turret.turretDegreesPerSecond);
+        Assert.Equal(40f, w.turret.maxTargetingDistance);
+        Assert.Equal(10, w.maxAmmo);
+        ai.position = X(10f);
+        Run(0.5f);
+        Assert.Same(ai.Find("COM"), w.turret.target);
+        NoScriptErrors();
     }
 
     [Fact]

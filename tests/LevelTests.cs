@@ -219,13 +219,9 @@ public class LevelTests : GameTest
     [InlineData("none", "-")]
     public void GameOverInfoWritesEndTextForMode(string mode, string text)
     {
-        Text label = null;
-        Play(extra: () =>
-        {
-            label = Scenes.Label("EndText", Canvas("GameOverCanvas").transform);
-            label.text = "-";
-            label.gameObject.AddComponent<GameOverInfo>();
-        });
+        Play();
+        Text label = Canvas("GameOverCanvas").transform.Find("EndText").GetComponent<Text>();
+        label.text = "-";
         Gm.sendScoreAtFail = mode == "score";
         Gm.isFreeDrive = mode == "free";
         Gm.isSpeedParking = mode == "park";
@@ -238,16 +234,19 @@ public class LevelTests : GameTest
         NoScriptErrors();
     }
 
-    // Mend: GameManager.Start sets inGame, so the clock counts and a fail ends the run.
+    // Mends: GameManager.Start sets inGame, so the clock counts and a fail ends the run; the
+    // play time follows the clock whether or not the score is sent at a fail.
     [Fact]
     public void RunStartsSoClockCountsUpAndFailEndsIt()
     {
         Play();
         Assert.True(Gm.inGame);
+        Gm.sendScoreAtFail = false;
         Gm.SetPlayerReady();
         Run(6f);
         TimeManager tm = TimeManager.I;
         Assert.InRange(tm.timer, 1.5f, 2.5f);
+        Assert.InRange(Gm.playerTime, tm.timer - 0.05f, tm.timer);
         Assert.Equal(tm.timer.ToString("F2"), tm.GetFormatedTimeMS());
         Gm.EndGame("Fail");
         Assert.Equal(1, Pref("_level_1_timesLost"));
@@ -364,8 +363,9 @@ public class LevelTests : GameTest
         NoScriptErrors();
     }
 
+    // Mend: the checkpoint passed last is where the car respawns.
     [Fact]
-    public void CheckpointsStartAtSpawnHideMeshesAndIndexStopsAtLast()
+    public void CheckpointsStartAtSpawnHideMeshesIndexStopsAtLastAndRespawnIsThere()
     {
         Play(extra: () => Checkpoints(2));
         CheckpointManager cm = SimulatorManager.I.currentActiveLevel.GetComponent<CheckpointManager>();
@@ -377,6 +377,9 @@ public class LevelTests : GameTest
         cm.UpdateCheckpointIndex();
         cm.UpdateCheckpointIndex();
         Assert.Equal(2, cm.lastSpotPassedIndex);
+        cm.checkpoints[2].position = new Vector3(8f, 0.5f, 30f);
+        Gm.ResetCarToLastCheckpoint();
+        Assert.Equal(new Vector3(8f, 0.5f, 30f), Gm.playerObject.transform.position);
         NoScriptErrors();
     }
 
