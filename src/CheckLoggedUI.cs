@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Sends the player to nextMenu when signed in, and to notLoggedMenu otherwise. Right now
-/// IsSignedIn always returns true.
+/// Sends the player to nextMenu when signed in, and to notLoggedMenu otherwise.
 /// </summary>
 public class CheckLoggedUI : MonoBehaviour
 {

@@ -115,7 +115,7 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
     public bool IsSignedIn()
     {
 
-        return true;
+        return PlayGameServices.isSignedIn;
 
     }
 

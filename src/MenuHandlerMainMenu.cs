@@ -15,8 +15,13 @@ public class MenuHandlerMainMenu : ALRORIOSingleton<MenuHandlerMainMenu> {
     void Awake()
     {
         playerCoins = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins");   //load saved coins
-        coinsLabel.text = playerCoins.ToString();                                                   //and show them
     }//end Awake
+
+    // Purchases, upgrades and rewards change playerCoins; the label follows it every frame.
+    void Update()
+    {
+        coinsLabel.text = playerCoins.ToString();                                                   //show the coins
+    }//end Update
 
     //show the showroom's current vehicle
     public void ShowroomMenu()

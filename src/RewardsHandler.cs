@@ -50,8 +50,8 @@ public class RewardsHandler : MonoBehaviour
 
         DateTime currentTime = DateTime.Now;
 
-        // The elapsed time is computed once here, so buttons registered later use this value until
-        // the scene reloads.
+        // The elapsed time is computed here for the buttons that register later; TriggerReward sets
+        // it back to 0.
         total = CalcTimeDiff(currentTime, prefRewardTime);
 
         Debug.Log("Diff in seconds between: " + currentTime + " and " + prefRewardTime + " === " + total + " seconds.");
@@ -105,6 +105,7 @@ public class RewardsHandler : MonoBehaviour
         // Stores the reward time so the cooldown starts from now.
         string prefRewardTime = SetPrefString(DateTime.Now);
         writePrefString(prefRewardTime);
+        total = 0;
 
     }
 

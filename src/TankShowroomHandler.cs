@@ -140,6 +140,7 @@ public class TankShowroomHandler : MonoBehaviour {
 	void Update () {
 	 
 		carIndex = Showroom.Instance.carIndex;
+		playerCoins = MenuHandlerMainMenu.Instance.playerCoins;
 
 
 
@@ -279,7 +280,6 @@ public class TankShowroomHandler : MonoBehaviour {
 				// a restart.
 				int playerCoins_ = MenuHandlerMainMenu.Instance.playerCoins - vehiclePrices [arrayIndex];
 				MenuHandlerMainMenu.Instance.playerCoins = playerCoins_;
-				playerCoins = playerCoins_;
 				PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", playerCoins_);
 
 				infoLabel.text = "Current cash earned: $" + playerCoins_;

@@ -14,7 +14,10 @@ public class TuningController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		ALRORIOSingleton<TuningHandler>.I.setCarGameObject (gameObject);
+		// The tuning screen is in the showroom (scene 0) only.
+		if (Application.loadedLevel == 0) {
+			ALRORIOSingleton<TuningHandler>.I.setCarGameObject (gameObject);
+		}
 		ApplyColorValues ();
 	}
 	
@@ -36,7 +39,13 @@ public class TuningController : MonoBehaviour {
 	public void ApplyColorValues(){
 
 		Renderer[] renderers;
-		int carIndex = Showroom.Instance.carIndex;
+		int carIndex = 0;
+		// the car shown in the showroom, or the stored car everywhere else
+		if (Application.loadedLevel == 0) {
+			carIndex = Showroom.Instance.carIndex;
+		} else {
+			carIndex = PlayerPrefs.GetInt (VehicleList.Instance.getPrefsPrefix () + "CarIndex");
+		}
 
 		// The colour is stored per car index as "r,g,b" floats. A missing key returns an empty
 		// string, and the paint is left unchanged.

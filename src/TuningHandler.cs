@@ -207,7 +207,7 @@ public class TuningHandler : ALRORIOSingleton<TuningHandler> {
 
 		// Coins are deducted and saved first. The chosen part is then stored under the shown car's
 		// index, which TuningPart reads, plus the part object's name.
-		selectedCarIndex = ShowroomHandler.Instance.carIndex;
+		selectedCarIndex = Showroom.Instance.carIndex;
 		MenuHandlerMainMenu.Instance.playerCoins -= selectedPart.partChangePrice;
 		PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix()+"PlayerCoins", MenuHandlerMainMenu.Instance.playerCoins);
 		PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix()+"_carIndex_"+selectedCarIndex+"_part_"+selectedPart.gameObject.name,selectedPart.activePartIndex);

@@ -23,12 +23,12 @@ public class TuningPart : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// Scene 0 is the showroom, where the car being browsed is read from ShowroomHandler; in
+		// Scene 0 is the showroom, where the car being browsed is read from Showroom; in
 		// every other scene the saved CarIndex is used.
 		int currentCarIndex = 0;
 		// defines the car that will be retrieved (it can be the selected car in showroom or the stored car in Prefs)
 		if (Application.loadedLevel == 0) {
-			currentCarIndex = ShowroomHandler.Instance.carIndex;
+			currentCarIndex = Showroom.Instance.carIndex;
 		} else {
 			currentCarIndex = PlayerPrefs.GetInt (VehicleList.Instance.getPrefsPrefix () + "CarIndex"); // get the current car prefabIndex from PlayerPrefs
 		}
@@ -101,7 +101,7 @@ public class TuningPart : MonoBehaviour {
 		int currentCarIndex = 0;
 		// defines the car that will be retrieved (it can be the selected car in showroom or the stored car in Prefs)
 		if (Application.loadedLevel == 0) { // in showroom
-			currentCarIndex = ShowroomHandler.Instance.carIndex;
+			currentCarIndex = Showroom.Instance.carIndex;
 		} else { // everywhere else
 			currentCarIndex = PlayerPrefs.GetInt (VehicleList.Instance.getPrefsPrefix () + "CarIndex"); // get the current car prefabIndex from PlayerPrefs
 		}
@@ -164,7 +164,7 @@ public class TuningPart : MonoBehaviour {
 		int currentCarIndex = 0;
 		// defines the car that will be retrieved (it can be the selected car in showroom or the stored car in Prefs)
 		if (Application.loadedLevel == 0) { // in showroom
-			currentCarIndex = ShowroomHandler.Instance.carIndex;
+			currentCarIndex = Showroom.Instance.carIndex;
 		} else { // everywhere else
 			currentCarIndex = PlayerPrefs.GetInt (VehicleList.Instance.getPrefsPrefix () + "CarIndex"); // get the current car prefabIndex from PlayerPrefs
 		}

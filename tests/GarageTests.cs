@@ -122,6 +122,7 @@ public class GarageTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt(P + "OwnedCarIndex1"));
         Assert.Equal(100, Coins);
         Assert.Equal(100, PlayerPrefs.GetInt(P + "PlayerCoins"));
+        Assert.Equal("100", MenuHandlerMainMenu.Instance.coinsLabel.text);
         Assert.True(Cars.selectButton.activeSelf);
         Assert.False(Cars.buyThisVehicle.activeSelf);
         Assert.True(Cars.editorButton.interactable);
@@ -212,25 +213,29 @@ public class GarageTests : GameTest
         NoScriptErrors();
     }
 
+    // Mend: the tank shop reads the menu's coins each frame, so cash spent on a car is gone there too.
     [Fact]
-    public void TankBuyKeepsItsCoinsInStepSoASecondTooDearTankIsNotBought()
+    public void CashSpentOnACarIsNotSpentAgainOnATank()
     {
-        Open(1000);
+        Open(2500);
         TankShowroomHandler tanks = TankMode();
-        PlayerPrefs.DeleteKey(P + "OwnedTankIndex0");
-        tanks.vehiclePrices = new[] { 900, 800 };
+        Run(0.1f);
+        S.SetTankMode(false);
+        tanks.gameObject.SetActive(false);
+        Cars.gameObject.SetActive(true);
+        Cars.vehiclePrices[1] = 1500;
+        S.positiveCarIndex();
+        Run(0.1f);
+        Cars.BuyVehicle();
+        Assert.Equal(1000, Coins);
+        Run(0.5f);
+        TankMode();
         S.positiveTankIndex();
         Run(0.1f);
         tanks.BuyVehicle();
-        Assert.Equal(200, Coins);
-        Run(0.5f);
-        S.negativeTankIndex();
-        Run(0.1f);
-        tanks.BuyVehicle();
-        Assert.False(PlayerPrefs.HasKey(P + "OwnedTankIndex0"));
+        Assert.False(PlayerPrefs.HasKey(P + "OwnedTankIndex1"));
         Assert.True(tanks.notEnoughCoins.activeSelf);
-        Assert.Equal(200, Coins);
-        Assert.Equal(200, PlayerPrefs.GetInt(P + "PlayerCoins"));
+        Assert.Equal(1000, Coins);
         NoScriptErrors();
     }
 
@@ -434,6 +439,35 @@ public class GarageTests : GameTest
             Assert.Equal(Color.blue, m[0].color);
             Assert.Equal(Color.white, m[1].color);
         }
+        NoScriptErrors();
+    }
+
+    // Mend: the arrows show each car with its own saved parts.
+    [Fact]
+    public void ArrowsShowEachCarWithItsOwnSavedParts()
+    {
+        PlayerPrefs.SetInt(P + "_carIndex_0_part_Spoiler", 1);
+        Open(0, () => Tuning());
+        S.positiveCarIndex();
+        Run(0.1f);
+        Assert.False(Shown("Spoiler/Wing1"));
+        Run(0.5f);
+        S.negativeCarIndex();
+        Run(0.1f);
+        Assert.True(Shown("Spoiler/Wing1"));
+        NoScriptErrors();
+    }
+
+    // Mend: the chosen car's saved paint is applied in the arena too.
+    [Fact]
+    public void SavedPaintIsAppliedToTheChosenCarInTheArena()
+    {
+        PlayerPrefs.SetString(P + "current_color_carIndex_1", "1,0,0");
+        PlayerPrefs.SetInt(P + "CarIndex", 1);
+        PlayerPrefs.SetString(P + "isSpecial", "No");
+        Arena(() => VehicleList.Instance.playerCars[1].AddComponent<TuningController>());
+        Run(0.1f);
+        Assert.Equal(Color.red, GameManager.I.playerObject.transform.Find("Body").GetComponent<MeshRenderer>().materials[0].color);
         NoScriptErrors();
     }
 

@@ -179,7 +179,9 @@ public class MenuTests : GameTest
         Click("Next");
         Assert.False(r.rewardOKView.activeSelf);
         Assert.True(shop.activeSelf);
+        GameObject later = Button<CashStartButton>("TankCashButton", shop.transform);
         Run(1f);
+        Assert.False(later.activeSelf);
         NoScriptErrors();
     }
 
@@ -273,7 +275,7 @@ public class MenuTests : GameTest
         EngineHost.RegisterScene(3, "Garage", () => Scenes.Obj("GarageRoot"));
         Menu(() => Scenes.Obj("GarageButton").AddComponent<SelectScene>().sceneName = "Garage");
         Run(0.1f);
-        GameObject.Find("GarageButton").SendMessage("OnClick");
+        GameObject.Find("GarageButton").GetComponent<SelectScene>().OnClick();
         Run(0.02f);
         Assert.Equal("Garage", SceneManager.GetActiveScene().name);
         Assert.NotNull(GameObject.Find("GarageRoot"));
@@ -298,8 +300,11 @@ public class MenuTests : GameTest
         NoScriptErrors();
     }
 
-    [Fact]
-    public void SignedInCheckOpensNextMenuAndShowsCar()
+    // Mend: the check asks the sign-in service.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void SignInCheckOpensNextMenuAndShowsCarOrTheNotLoggedMenu(bool signedIn)
     {
         CheckLoggedUI check = null;
         Menu(() =>
@@ -313,11 +318,12 @@ public class MenuTests : GameTest
             check.showShowroom = true;
         });
         Run(0.6f);
+        PlayGameServices.isSignedIn = signedIn;
         check.CheckSignStatusAndLoadMenu();
-        Assert.True(check.nextMenu.activeSelf);
+        Assert.Equal(signedIn, check.nextMenu.activeSelf);
         Assert.False(check.currentMenu.activeSelf);
-        Assert.False(check.notLoggedMenu.activeSelf);
-        Assert.Equal("Buggy(Clone)", GameObject.FindGameObjectWithTag("Player").name);
+        Assert.Equal(!signedIn, check.notLoggedMenu.activeSelf);
+        Assert.Equal(signedIn, GameObject.FindGameObjectWithTag("Player") != null);
         NoScriptErrors();
     }
 
