@@ -323,7 +323,8 @@ public class MenuTests : GameTest
         Assert.Equal(signedIn, check.nextMenu.activeSelf);
         Assert.False(check.currentMenu.activeSelf);
         Assert.Equal(!signedIn, check.notLoggedMenu.activeSelf);
-        Assert.Equal(signedIn, GameObject.FindGameObjectWithTag("Player") != null);
+        GameObject shown = GameObject.FindGameObjectWithTag("Player");
+        Assert.Equal(signedIn ? "Buggy(Clone)" : null, shown == null ? null : shown.name);
         NoScriptErrors();
     }
 
