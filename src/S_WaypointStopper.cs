@@ -13,6 +13,7 @@ public class S_WaypointStopper : MonoBehaviour
 	s_Waypoints wp;
 
 	public bool inCrossRoads;
+	Coroutine crossRoadsWait;
 	
 	void Start ()
 	{
@@ -21,11 +22,12 @@ public class S_WaypointStopper : MonoBehaviour
 
 	void OnTriggerEnter(Collider col)
 	{
-		// For 6 s after a crossroad trigger, red-light colliders are ignored. Re-entering starts
-		// another coroutine, and an earlier one can clear the flag first.
+		// For 6 s after the last crossroad trigger, red-light colliders are ignored; re-entering
+		// stops the earlier wait so it cannot clear the flag first.
 		if (col.gameObject.tag == "CrossRoadTrigger")
 		{
-			StartCoroutine(WaitAndDisable());
+			if (crossRoadsWait != null) StopCoroutine(crossRoadsWait);
+			crossRoadsWait = StartCoroutine(WaitAndDisable());
 		}
 		else
 		{

@@ -78,7 +78,7 @@ public class TimeManager : ALRORIOSingleton<TimeManager>
 
     /// <summary>
     /// Returns seconds with two decimals, such as "12.34". It returns "0.00" while the start brake
-    /// is on.
+    /// is on. A count-down shows the time left without the +1 that only the floored display needs.
     /// </summary>
     public string GetFormatedTimeMS() {
 
@@ -87,7 +87,7 @@ public class TimeManager : ALRORIOSingleton<TimeManager>
         if (!ALRORIOSingleton<GameManager>.I.brakeOnStart) {
 
             if (timeToComplete > 0) {
-                tot = left;
+                tot = Mathf.Max(left - 1, 0);
             }
             else {
                 tot = timer;

@@ -178,7 +178,7 @@ public class TuningPart : MonoBehaviour {
 			oldActivePart = parts[oldActivePartIndex];
 			activePartIndex = oldActivePartIndex;
 			currentActivePart = oldActivePart;
-			parts[0].SetActive(false);
+			parts[0].SetActive(firstPartEnabled);
 			oldActivePart.SetActive(true);
 		}else
 		{

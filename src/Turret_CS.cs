@@ -38,6 +38,7 @@ public class Turret_CS : MonoBehaviour {
     public float laserShotDuration = 1.5f;
     public float timer = 0.0f;
     public bool isCooling = false;
+    bool isFiring;
     public bool finishedCooling = false;
 
     private PlayerHandler ph;
@@ -219,10 +220,9 @@ public class Turret_CS : MonoBehaviour {
                         if (!vdm.isDead && vdm.isActive)
                         {
 
-                            // While not cooling, this fires and starts an EndFiring coroutine
-                            // every frame until EndFiring sets isCooling. A laser runs one
-                            // coroutine per frame for laserShotDuration.
-                            if (isCooling == false)
+                            // While not cooling and no shot is pending, this fires once and starts
+                            // one EndFiring, which sets isCooling when the shot ends.
+                            if (isCooling == false && !isFiring)
                             {
 
                                 if (!isLaser)
@@ -243,6 +243,7 @@ public class Turret_CS : MonoBehaviour {
                                 // that.
                                 if (gameObject.activeInHierarchy)
                                 {
+                                    isFiring = true;
                                     StartCoroutine(EndFiring());
                                 }
 
@@ -295,9 +296,7 @@ public class Turret_CS : MonoBehaviour {
 
             }
 
-            // This snaps to the cached pose first, so the RotateTowards on the next line does
-            // nothing for the gun. Only the turret body eases back.
-            gun.localRotation = qGunCache;
+            // The gun and the turret body ease back to their cached rest pose.
             gun.localRotation = Quaternion.RotateTowards(gun.localRotation, qGunCache, gunDegreesPerSecond * Time.deltaTime);
             trans.localRotation = Quaternion.RotateTowards(transform.localRotation, qTurretCache, turretDegreesPerSecond * Time.deltaTime);
 
@@ -334,6 +333,7 @@ public class Turret_CS : MonoBehaviour {
         }
 
         isCooling = true;
+        isFiring = false;
         timer = 0.0f;
     }
 

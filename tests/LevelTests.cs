@@ -263,7 +263,7 @@ public class LevelTests : GameTest
         Assert.Equal("0.00", tm.GetFormatedTimeMS());
         Run(10.5f);
         Assert.Equal(61f - tm.timer, tm.left, 3);
-        Assert.Equal(tm.left.ToString("F2"), tm.GetFormatedTimeMS());
+        Assert.Equal((tm.left - 1).ToString("F2"), tm.GetFormatedTimeMS());
         Assert.Equal("00:" + Mathf.FloorToInt(tm.left), tm.GetFormatedTime());
         tm.AddTimeByAIDeath(5f);
         Run(0.02f);
@@ -273,6 +273,7 @@ public class LevelTests : GameTest
         Run(10f);
         Assert.False(Gm.inGame);
         Assert.Equal(0f, tm.left);
+        Assert.Equal("0.00", tm.GetFormatedTimeMS());
         Assert.False(tm.gameObject.activeSelf);
         Assert.True(Advertisement.Banner.isShowing);
         Assert.True(Canvas("GameOverCanvas").activeSelf);
