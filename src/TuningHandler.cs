@@ -47,10 +47,10 @@ public class TuningHandler : ALRORIOSingleton<TuningHandler> {
 		// For one second after a switch, the follow camera is blended toward the target's
 		// CamHelper values.
 		if (switchingCam) {
-			sf.distance = Mathf.Lerp (sf.distance, ch.distance, speed * Time.deltaTime);
-			sf.maxDriftRange = Mathf.Lerp (sf.maxDriftRange, ch.maxDriftRange, speed * Time.deltaTime);
-			sf.angleX = Mathf.Lerp (sf.angleX, ch.angleX, speed * Time.deltaTime);
-			sf.angleY = Mathf.Lerp (sf.angleY, ch.angleY, speed * Time.deltaTime);
+			sf.distance = Mathf.Lerp (sf.distance, ch.distance, step);
+			sf.maxDriftRange = Mathf.Lerp (sf.maxDriftRange, ch.maxDriftRange, step);
+			sf.angleX = Mathf.Lerp (sf.angleX, ch.angleX, step);
+			sf.angleY = Mathf.Lerp (sf.angleY, ch.angleY, step);
 		}
 	}
 
