@@ -22,19 +22,19 @@ public class CheckpointManager : MonoBehaviour
         // 1.
         checkpoints = new Transform[LevelCheckpoints.childCount + 1];
         checkpoints[0] = SceneVehicleSpawner.Instance.startingPosition;
-        int uniI = 1;
+        int index = 1;
 
-        foreach (Transform tier in LevelCheckpoints)
+        foreach (Transform checkpoint in LevelCheckpoints)
         {
 
-            checkpoints[uniI] = tier.transform;
+            checkpoints[index] = checkpoint;
             // Checkpoint meshes are hidden at start.
-            checkpoints[uniI].gameObject.GetComponentInChildren<MeshRenderer>().enabled = false;
-            uniI++;
+            checkpoints[index].gameObject.GetComponentInChildren<MeshRenderer>().enabled = false;
+            index++;
 
         }
 
-        totalCheckPoints = uniI - 1;
+        totalCheckPoints = index - 1;
 
         lastSpotPassedIndex = 0;
 

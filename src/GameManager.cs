@@ -176,10 +176,10 @@ public class GameManager : ALRORIOSingleton<GameManager> {
         // throws when the parts are read, and a part that is not an integer throws on parse.
         string starTimeData = PlayerPrefs.GetString(VehicleList.Instance.getPrefsPrefix() + "starTimesData_" + ALRORIOSingleton<SimulatorManager>.I.currentLevelName);
         if (starTimeData != string.Empty) {
-            string[] splitIt = starTimeData.Split(',');
-            oneStarTime = int.Parse(splitIt[0]);
-            twoStarsTime = int.Parse(splitIt[1]);
-            threeStarsTime = int.Parse(splitIt[2]);
+            string[] starTimes = starTimeData.Split(',');
+            oneStarTime = int.Parse(starTimes[0]);
+            twoStarsTime = int.Parse(starTimes[1]);
+            threeStarsTime = int.Parse(starTimes[2]);
         }
         else {
             oneStarTime = 0;
@@ -189,10 +189,10 @@ public class GameManager : ALRORIOSingleton<GameManager> {
 
         string starScoreData = PlayerPrefs.GetString(VehicleList.Instance.getPrefsPrefix() + "starScoreData_" + ALRORIOSingleton<SimulatorManager>.I.currentLevelName);
         if (starScoreData != string.Empty) {
-            string[] splitAgain = starScoreData.Split(',');
-            oneStarScore = int.Parse(splitAgain[0]);
-            twoStarsScore = int.Parse(splitAgain[1]);
-            threeStarsScore = int.Parse(splitAgain[2]);
+            string[] starScores = starScoreData.Split(',');
+            oneStarScore = int.Parse(starScores[0]);
+            twoStarsScore = int.Parse(starScores[1]);
+            threeStarsScore = int.Parse(starScores[2]);
         }
         else {
             oneStarScore = 0;
@@ -707,23 +707,23 @@ public class GameManager : ALRORIOSingleton<GameManager> {
     /// Counts down on screen for 3 s, then clears the car's motion and puts it back at the start.
     /// </summary>
     private IEnumerator RespawnVehiclePosition() {
-        VoxelArenaManager aem = SimulatorManager.Instance.GetComponent<VoxelArenaManager>();
+        VoxelArenaManager vam = SimulatorManager.Instance.GetComponent<VoxelArenaManager>();
 
-        UnityEngine.UI.Text text = aem.redTextLabel.GetComponentInChildren<UnityEngine.UI.Text>();
+        UnityEngine.UI.Text text = vam.redTextLabel.GetComponentInChildren<UnityEngine.UI.Text>();
         text.text = "Respawn in 3 sec...";
-        aem.redTextLabel.SetActive(true);
+        vam.redTextLabel.SetActive(true);
         yield return new WaitForSeconds(1);
-        aem.redTextLabel.SetActive(false);
+        vam.redTextLabel.SetActive(false);
 
         text.text = "Respawn in 2 sec...";
-        aem.redTextLabel.SetActive(true);
+        vam.redTextLabel.SetActive(true);
         yield return new WaitForSeconds(1);
-        aem.redTextLabel.SetActive(false);
+        vam.redTextLabel.SetActive(false);
 
         text.text = "Respawn in 1 sec...";
-        aem.redTextLabel.SetActive(true);
+        vam.redTextLabel.SetActive(true);
         yield return new WaitForSeconds(1);
-        aem.redTextLabel.SetActive(false);
+        vam.redTextLabel.SetActive(false);
 
         playerObject.GetComponent<Rigidbody>().velocity = Vector3.zero;
         playerObject.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;

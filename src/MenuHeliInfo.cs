@@ -6,30 +6,30 @@ using UnityEngine.UI;
 /// </summary>
 public class MenuHeliInfo : ALRORIOSingleton<MenuHeliInfo> {
     void Start() {
-        GameObject heliObj = GameObject.FindGameObjectWithTag("Player");
+        GameObject vehicleObj = GameObject.FindGameObjectWithTag("Player");
 
-        PlayerHealth ph = heliObj.GetComponent<PlayerHealth>();
+        PlayerHealth ph = vehicleObj.GetComponent<PlayerHealth>();
         // Hits the vehicle can take, rounded with no decimals. For example, health 100 with 25 per
         // hit gives "4". This throws if no object is tagged Player.
         string hullArmor = (ph.currentHealth / ph.damagePerHit).ToString("N0");
 
-        string heliType = heliObj.gameObject.name.ToString();
+        string vehicleName = vehicleObj.gameObject.name.ToString();
         // Removes the "(Clone)" that Unity adds to instantiated object names.
-        heliType = heliType.Replace("(Clone)", string.Empty);
-        gameObject.GetComponent<Text>().text = heliType + "\n\r" + "Hull Armor: " + hullArmor;
+        vehicleName = vehicleName.Replace("(Clone)", string.Empty);
+        gameObject.GetComponent<Text>().text = vehicleName + "\n\r" + "Hull Armor: " + hullArmor;
     }
 
     /// <summary>
     /// Same text as Start, for use after the vehicle changes.
     /// </summary>
     public void ChangeVehicleInfo() {
-        GameObject heliObj = GameObject.FindGameObjectWithTag("Player");
+        GameObject vehicleObj = GameObject.FindGameObjectWithTag("Player");
 
-        PlayerHealth ph = heliObj.GetComponent<PlayerHealth>();
+        PlayerHealth ph = vehicleObj.GetComponent<PlayerHealth>();
         string hullArmor = (ph.currentHealth / ph.damagePerHit).ToString("N0");
 
-        string heliType = heliObj.gameObject.name.ToString();
-        heliType = heliType.Replace("(Clone)", string.Empty);
-        gameObject.GetComponent<Text>().text = heliType + "\n\r" + "Hull Armor: " + hullArmor;
+        string vehicleName = vehicleObj.gameObject.name.ToString();
+        vehicleName = vehicleName.Replace("(Clone)", string.Empty);
+        gameObject.GetComponent<Text>().text = vehicleName + "\n\r" + "Hull Armor: " + hullArmor;
     }
 }

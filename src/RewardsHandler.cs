@@ -182,13 +182,13 @@ public class RewardsHandler : MonoBehaviour
             string prefRewardTime = PlayerPrefs.GetString(VehicleList.Instance.getPrefsPrefix() + "RewardVideoTime");
             // Expects the "d.M.yyyy.H.m.s" form written by SetPrefString. A malformed value
             // throws.
-            string[] temp = prefRewardTime.Split('.');
-            int year = int.Parse(temp[2]);
-            int month = int.Parse(temp[1]);
-            int day = int.Parse(temp[0]);
-            int hour = int.Parse(temp[3]);
-            int minute = int.Parse(temp[4]);
-            int second = int.Parse(temp[5]);
+            string[] parts = prefRewardTime.Split('.');
+            int year = int.Parse(parts[2]);
+            int month = int.Parse(parts[1]);
+            int day = int.Parse(parts[0]);
+            int hour = int.Parse(parts[3]);
+            int minute = int.Parse(parts[4]);
+            int second = int.Parse(parts[5]);
 
             DateTime result = new DateTime(year, month, day, hour, minute, second);
 

@@ -81,14 +81,14 @@ public class SceneVehicleSpawner : MonoBehaviour {
 		}
 
         //select a start position on the level scene
-        foreach(GameObject gameObject in ALRORIOSingleton<SimpleLevelManager>.I.levels)
+        foreach(GameObject level in ALRORIOSingleton<SimpleLevelManager>.I.levels)
         {
             // Compares by name, so a level object must be named exactly like currentLevelName;
             // with several matches the last one wins.
-            if(gameObject.name.ToString() == ALRORIOSingleton<SimulatorManager>.I.currentLevelName.ToString())
+            if(level.name.ToString() == ALRORIOSingleton<SimulatorManager>.I.currentLevelName.ToString())
             {
-            	Debug.Log(gameObject.name);
-                startingPosition = gameObject.gameObject.transform.FindChild("Start/StartingPosition").transform;
+            	Debug.Log(level.name);
+                startingPosition = level.gameObject.transform.FindChild("Start/StartingPosition").transform;
             }
         }
 
@@ -123,9 +123,9 @@ public class SceneVehicleSpawner : MonoBehaviour {
         if (isSpecial == "Yes")
         {
             // Tank indices start at 100, so index 102 selects playerTanks[2].
-            int temp = carIndex - 100;
+            int tankIndex = carIndex - 100;
 
-            playerCar = Instantiate(playerTanks[temp],
+            playerCar = Instantiate(playerTanks[tankIndex],
 									startingPosition.transform.position,
 									startingPosition.transform.rotation) as GameObject;
         }
@@ -158,13 +158,13 @@ public class SceneVehicleSpawner : MonoBehaviour {
 		}
 
         //set the car camera here
-        MonoBehaviour[] list = playerCar.GetComponents<MonoBehaviour>();
+        MonoBehaviour[] scripts = playerCar.GetComponents<MonoBehaviour>();
 
         // Every script on the new vehicle is switched on here, so prefab scripts can be left
         // disabled.
-        foreach(MonoBehaviour i in list)
+        foreach(MonoBehaviour script in scripts)
         {
-            i.enabled = true;
+            script.enabled = true;
 
         }
         
@@ -199,10 +199,10 @@ public class SceneVehicleSpawner : MonoBehaviour {
 		{
 			// Picks 0 to 9n-1 and divides by 9, giving each of n opponent cars an equal chance;
 			// with 3 cars, 20 / 9 gives index 2.
-			int temp = Random.Range(0, otherCars.Length * 9);
-			int rest = Mathf.FloorToInt(temp / 9);
+			int pick = Random.Range(0, otherCars.Length * 9);
+			int otherCarIndex = Mathf.FloorToInt(pick / 9);
 
-			SpawnOtherCarByIndex(rest);
+			SpawnOtherCarByIndex(otherCarIndex);
 		}
 
 		if(ALRORIOSingleton<GameManager>.I.syncStart)

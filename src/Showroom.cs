@@ -59,11 +59,11 @@ public class Showroom : MonoBehaviour {
         //set to the new car unlocked
 		if(PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix () + "_newUnlock"))
 		{
-			int temp = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix () + "_newUnlock");
-			carIndex = temp;
+			int newUnlockIndex = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix () + "_newUnlock");
+			carIndex = newUnlockIndex;
 			// A pending unlock is marked owned and shown first, then the key is deleted so it
 			// applies only once.
-			PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix () + "OwnedCarIndex" + temp.ToString(), 1);
+			PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix () + "OwnedCarIndex" + newUnlockIndex.ToString(), 1);
 			PlayerPrefs.DeleteKey(VehicleList.Instance.getPrefsPrefix () + "_newUnlock");
 		}
         else
@@ -203,9 +203,9 @@ public class Showroom : MonoBehaviour {
         }
 
         // Converts the 100-based tank index back to an array index.
-        int temp = carIndex - 100;
+        int tankIndex = carIndex - 100;
 
-        currentCar = (GameObject)Instantiate(playerTanks[temp],
+        currentCar = (GameObject)Instantiate(playerTanks[tankIndex],
                                              spawnTransform.position,
                                              spawnTransform.rotation);
 

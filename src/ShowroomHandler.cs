@@ -117,20 +117,20 @@ public class ShowroomHandler : MonoBehaviour {
 			infoLabel.text = "Current best Time Trial time: " + string.Format(format,bestTimeMin, bestTimeSec);
 		}
 
-		int tempa = 0;
+		int index = 0;
 		// isUnlocked must be at least as long as vehiclePrices; each car is owned only if its key
 		// exists.
-		foreach(int i in vehiclePrices)
+		foreach(int price in vehiclePrices)
 		{
-			if(PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix () + "OwnedCarIndex" + tempa.ToString()))
+			if(PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix () + "OwnedCarIndex" + index.ToString()))
 			{
-				isUnlocked[tempa] = true;
+				isUnlocked[index] = true;
 			}
 			else
 			{
-				isUnlocked[tempa] = false;
+				isUnlocked[index] = false;
 			}
-			tempa++;
+			index++;
 		}
 
 		buyColors = buyButton.colors;

@@ -88,8 +88,8 @@ public class TankShowroomHandler : MonoBehaviour {
 	void Start () {
 		playerCoins = MenuHandlerMainMenu.Instance.playerCoins;
 
-		string timesPlayerEndlessKey = VehicleList.Instance.getPrefsPrefix() + "_timesPlayedEndless";
-		timesPlayed = PlayerPrefs.GetInt(timesPlayerEndlessKey);
+		string timesPlayedEndlessKey = VehicleList.Instance.getPrefsPrefix() + "_timesPlayedEndless";
+		timesPlayed = PlayerPrefs.GetInt(timesPlayedEndlessKey);
 		unlockedLevelCount = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix()+"unlockedLevelCount");
 
 		currentBestTime = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix()+"_currentBestTime");
@@ -105,16 +105,16 @@ public class TankShowroomHandler : MonoBehaviour {
 
 		// Iterates to check if a car is in list, not based on changing car index
 
-		int a = 0;
+		int index = 0;
 		// Ownership is keyed by array slot, not by car index. A slot counts as owned when its key
 		// exists, whatever value it holds. isUnlocked must be at least as long as vehiclePrices.
 		foreach(int vehiclePrice in vehiclePrices){
-			if (PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix() + "OwnedTankIndex" + a)) {
-				isUnlocked [a] = true;
+			if (PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix() + "OwnedTankIndex" + index)) {
+				isUnlocked [index] = true;
 			} else {
-				isUnlocked [a] = false;
+				isUnlocked [index] = false;
 			}
-			a += 1;
+			index += 1;
 		}
 
 		// ColorBlock is a struct, so Update edits this copy's normalColor and assigns it back to
@@ -278,11 +278,11 @@ public class TankShowroomHandler : MonoBehaviour {
 
 				// The new balance goes to the shared menu total and to PlayerPrefs, so it survives
 				// a restart.
-				int playerCoins_ = MenuHandlerMainMenu.Instance.playerCoins - vehiclePrices [arrayIndex];
-				MenuHandlerMainMenu.Instance.playerCoins = playerCoins_;
-				PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", playerCoins_);
+				int newCoins = MenuHandlerMainMenu.Instance.playerCoins - vehiclePrices [arrayIndex];
+				MenuHandlerMainMenu.Instance.playerCoins = newCoins;
+				PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", newCoins);
 
-				infoLabel.text = "Current cash earned: $" + playerCoins_;
+				infoLabel.text = "Current cash earned: $" + newCoins;
 			}
 		} else {
 

@@ -108,15 +108,15 @@ public class TuningPart : MonoBehaviour {
 		Debug.Log ("Applying color values for part " + gameObject.name.ToString()  + ", carIndex: " + currentCarIndex);
 
 		// APPLY COLOR VALUES IF STORED
-		string CarColorString = PlayerPrefs.GetString (VehicleList.Instance.getPrefsPrefix () + "_carIndex_" + currentCarIndex + "_current_color_" + gameObject.name);
+		string carColorString = PlayerPrefs.GetString (VehicleList.Instance.getPrefsPrefix () + "_carIndex_" + currentCarIndex + "_current_color_" + gameObject.name);
 
 
-		if (CarColorString != string.Empty){
+		if (carColorString != string.Empty){
 
-			string[] temp = CarColorString.Split(',');
+			string[] rgb = carColorString.Split(',');
 			// Only the first three values are read, so any fourth value in the string is ignored;
 			// fewer than three throws.
-			Color ColorRbg = new Color(System.Single.Parse(temp[0]), System.Single.Parse(temp[1]), System.Single.Parse(temp[2]));
+			Color colorRgb = new Color(System.Single.Parse(rgb[0]), System.Single.Parse(rgb[1]), System.Single.Parse(rgb[2]));
 
 			renderers = new Renderer[parts.Length];
 			int k = 0;
@@ -137,7 +137,7 @@ public class TuningPart : MonoBehaviour {
 						// Only materials using the car paint shader get recoloured, so decals,
 						// glass and similar materials keep their own colour.
 						if (mat.shader.name == "3DAutosports/Car Paint") {	
-							mat.SetColor("_Color", ColorRbg);
+							mat.SetColor("_Color", colorRgb);
 						}
 					}
 

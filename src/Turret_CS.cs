@@ -439,48 +439,48 @@ public class Turret_CS : MonoBehaviour {
 
             float[] activeAiDistances = new float[vam.activeAiTransforms.Length];
 
-            int uniI = 0;
+            int aiIndex = 0;
 
-            foreach (Transform tran in vam.activeAiTransforms)
+            foreach (Transform ai in vam.activeAiTransforms)
             {
 
-                activeAiDistances[uniI] = tran.GetComponent<VoxelDamageManager>().isDead ? Mathf.Infinity : (tran.position - transform.position).sqrMagnitude;
-                uniI++;
+                activeAiDistances[aiIndex] = ai.GetComponent<VoxelDamageManager>().isDead ? Mathf.Infinity : (ai.position - transform.position).sqrMagnitude;
+                aiIndex++;
 
             }
 
-            float minTransformVal = MinValue(activeAiDistances);
-            currentTargetDistance = minTransformVal;
+            float minDistance = MinValue(activeAiDistances);
+            currentTargetDistance = minDistance;
 
-            int indToGet = 0;
+            int closestIndex = 0;
 
-            int inneruniI = 0;
+            int distanceIndex = 0;
 
             foreach (float dist in activeAiDistances)
             {
 
                 // Dead AIs count as infinitely far. On a distance tie the last live match wins.
-                if (dist == minTransformVal)
+                if (dist == minDistance)
                 {
 
-                    if (vam.activeAiTransforms[inneruniI].GetComponent<VoxelDamageManager>().isDead == false)
+                    if (vam.activeAiTransforms[distanceIndex].GetComponent<VoxelDamageManager>().isDead == false)
                     {
 
-                        indToGet = inneruniI;
+                        closestIndex = distanceIndex;
                         currentTargetDistance = dist;
 
                     }
 
                 }
 
-                inneruniI++;
+                distanceIndex++;
 
             }
 
             if (currentTargetDistance < maxTargetingDistance * maxTargetingDistance)
             {
 
-                target = vam.activeAiTransforms[indToGet].FindChild("COM").transform;
+                target = vam.activeAiTransforms[closestIndex].FindChild("COM").transform;
 
             }
 

@@ -82,16 +82,16 @@ public class VoxelArenaManager : MonoBehaviour {
         greenText = greenTextLabel.GetComponentInChildren<Text>();          
 
         // A stored value of 0 or less, or a missing key, keeps the Inspector value.
-        int carIndex = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_maxOpponentsCar");  //get maxOpponent count
-        if (carIndex > 0)
+        int savedMaxOpponents = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_maxOpponentsCar");  //get maxOpponent count
+        if (savedMaxOpponents > 0)
         {
-            this.maxOpponents = carIndex;       //override it
+            this.maxOpponents = savedMaxOpponents;       //override it
         }//end if
 
-        int spawnIndex = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_spawnDelayCar");  //do the same for spawn delay
-        if (spawnIndex > 0)
+        int savedSpawnDelay = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_spawnDelayCar");  //do the same for spawn delay
+        if (savedSpawnDelay > 0)
         {
-            this.spawnDelay = spawnIndex;
+            this.spawnDelay = savedSpawnDelay;
         }//end if
         PoolAllCars();                                                      //pool all cars
 
@@ -110,18 +110,18 @@ public class VoxelArenaManager : MonoBehaviour {
         allAiTransforms = new Transform[maxPoolSize];                       //get all ai transforms
         inactiveAiTransforms = new Transform[maxPoolSize];
 
-        int maxOpponentIndex = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "CarIndex");  //current car index
+        int playerCarIndex = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "CarIndex");  //current car index
         // Rivals are drawn from indices below the player's CarIndex + 4. Near the list end the cap
         // becomes the full length. Example: 10 cars and CarIndex 5 give 9, which becomes 10.
-        int aiIndexAddition = maxOpponentIndex + 4;
-        if (aiIndexAddition >= VehicleList.Instance.opponentCars.Length - 1)
+        int opponentIndexLimit = playerCarIndex + 4;
+        if (opponentIndexLimit >= VehicleList.Instance.opponentCars.Length - 1)
         {
-            aiIndexAddition = VehicleList.Instance.opponentCars.Length;
+            opponentIndexLimit = VehicleList.Instance.opponentCars.Length;
         }//end if
 
         for (int i = 0; i < maxPoolSize; i++)               //for all cars
         {
-            int rndCar = UnityEngine.Random.Range(0, aiIndexAddition);  //randomly choose the car
+            int rndCar = UnityEngine.Random.Range(0, opponentIndexLimit);  //randomly choose the car
             GameObject opponentCar = Instantiate(VehicleList.Instance.opponentCars[rndCar], inactivePosition.position, inactivePosition.rotation) as GameObject;   //instantiate it at inactive position
             allAiTransforms[i] = opponentCar.transform;
             opponentCar.GetComponent<VoxelDamageManager>().poolCarIndex = i;                                //set its pooling indexes
@@ -180,40 +180,40 @@ public class VoxelArenaManager : MonoBehaviour {
 
         currentOpponentCount++;                                                         //increment current opponent count
 
-        int count = 0;              //count active
-        int whatisleft = 0;         //count inactive
+        int activeCount = 0;              //count active
+        int inactiveCount = 0;         //count inactive
 
         foreach(Transform t in allAiTransforms)             //for each car on all ai transforms
         {
             if (t.gameObject.GetComponent<VoxelDamageManager>().isActive)       //if its active
             {
-                count++;            //increment active count
+                activeCount++;            //increment active count
             }//end if
 
             if (!t.gameObject.GetComponent<VoxelDamageManager>().isActive)      //if its not active
             {
-                whatisleft++;       //increment inactive count
+                inactiveCount++;       //increment inactive count
             }//end if
         }//end foreach
 
-        activeAiTransforms = new Transform[count];              //define arrays
-        inactiveAiTransforms = new Transform[whatisleft];
+        activeAiTransforms = new Transform[activeCount];              //define arrays
+        inactiveAiTransforms = new Transform[inactiveCount];
 
-        int theActive = 0;
-        int theInActive = 0;
+        int activeIndex = 0;
+        int inactiveIndex = 0;
 
         foreach (Transform t in allAiTransforms)                //again iterate all ai transforms
         {
             if (t.GetComponent<VoxelDamageManager>().isActive)        //if its active
             {
-                activeAiTransforms[theActive] = t;              //add it to active transform array
-                theActive++;                                    //incrememnt count
+                activeAiTransforms[activeIndex] = t;              //add it to active transform array
+                activeIndex++;                                    //incrememnt count
             }//end if
             
             if (t.GetComponent<VoxelDamageManager>().isActive == false)   //if its not active
             {
-                inactiveAiTransforms[theInActive] = t;          //add it to inactive transform array
-                theInActive++;                                  //and increment count
+                inactiveAiTransforms[inactiveIndex] = t;          //add it to inactive transform array
+                inactiveIndex++;                                  //and increment count
             }//end if
         }//end foreach
 

@@ -56,17 +56,17 @@ public class VoxelDamageManager : MonoBehaviour {
         fireParticle.SetActive(false);
         explosionParticle.SetActive(false);
         
-        int boostMode = 0;
+        int superBounceMode = 0;
         if (PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix() + "_superBounceMode"))
         {
-            boostMode = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_superBounceMode");
+            superBounceMode = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_superBounceMode");
         }//end if
         else
         {
-            boostMode = 0;
+            superBounceMode = 0;
         }//end else
 
-        if (boostMode == 1)
+        if (superBounceMode == 1)
         {
             isSuperBounceOn = true;
         }//end if
