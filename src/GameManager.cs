@@ -605,11 +605,11 @@ public class GameManager : ALRORIOSingleton<GameManager> {
         ALRORIOSingleton<GameManager>.I.playerRespawning = true;
         if (!ALRORIOSingleton<GameManager>.I.overrideMultiplayer) {
             if (SceneVehicleSpawner.Instance.spawnAtOffset) {
-                playerObject.transform.position = new Vector3(lastCheckpointSpawnPoint.transform.position.x, lastCheckpointSpawnPoint.transform.position.y, lastCheckpointSpawnPoint.transform.position.z + 2.5f);
+                playerObject.transform.position = new Vector3(lastCheckpointSpawnPoint.position.x, lastCheckpointSpawnPoint.position.y, lastCheckpointSpawnPoint.position.z + 2.5f);
                 playerObject.transform.rotation = lastCheckpointSpawnPoint.rotation;
             }
             else {
-                playerObject.transform.position = new Vector3(lastCheckpointSpawnPoint.transform.position.x, lastCheckpointSpawnPoint.transform.position.y, lastCheckpointSpawnPoint.transform.position.z - 2.5f);
+                playerObject.transform.position = new Vector3(lastCheckpointSpawnPoint.position.x, lastCheckpointSpawnPoint.position.y, lastCheckpointSpawnPoint.position.z - 2.5f);
                 playerObject.transform.rotation = lastCheckpointSpawnPoint.rotation;
             }
         }

@@ -13,7 +13,7 @@ public class MenuHeliInfo : ALRORIOSingleton<MenuHeliInfo> {
         // hit gives "4". This throws if no object is tagged Player.
         string hullArmor = (ph.currentHealth / ph.damagePerHit).ToString("N0");
 
-        string vehicleName = vehicleObj.gameObject.name.ToString();
+        string vehicleName = vehicleObj.name;
         // Removes the "(Clone)" that Unity adds to instantiated object names.
         vehicleName = vehicleName.Replace("(Clone)", string.Empty);
         gameObject.GetComponent<Text>().text = vehicleName + "\n\r" + "Hull Armor: " + hullArmor;
@@ -28,7 +28,7 @@ public class MenuHeliInfo : ALRORIOSingleton<MenuHeliInfo> {
         PlayerHealth ph = vehicleObj.GetComponent<PlayerHealth>();
         string hullArmor = (ph.currentHealth / ph.damagePerHit).ToString("N0");
 
-        string vehicleName = vehicleObj.gameObject.name.ToString();
+        string vehicleName = vehicleObj.name;
         vehicleName = vehicleName.Replace("(Clone)", string.Empty);
         gameObject.GetComponent<Text>().text = vehicleName + "\n\r" + "Hull Armor: " + hullArmor;
     }

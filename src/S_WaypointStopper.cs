@@ -33,9 +33,9 @@ public class S_WaypointStopper : MonoBehaviour
 		{
 			if (col.gameObject.tag == "Chasis")
 			{
-				foreach (Transform carSoundObject in wp.gameObject.transform )
+				foreach (Transform carSoundObject in wp.transform )
 				{
-					if (carSoundObject.gameObject.name == "BeepBeepSound")
+					if (carSoundObject.name == "BeepBeepSound")
 					{
 						AudioSource carAlert = carSoundObject.gameObject.GetComponent <AudioSource>();		
 						carAlert.Play();
@@ -106,7 +106,7 @@ public class S_WaypointStopper : MonoBehaviour
 	IEnumerator WaitAndEvenSpeed(GameObject other)
 	{
 		yield return new WaitForSeconds(5);
-		if(other.gameObject != null)
+		if(other != null)
 		{
 			wp.speedLimit = other.GetComponent<s_Waypoints>().speedLimit;
 		}

@@ -85,10 +85,10 @@ public class SceneVehicleSpawner : MonoBehaviour {
         {
             // Compares by name, so a level object must be named exactly like currentLevelName;
             // with several matches the last one wins.
-            if(level.name.ToString() == ALRORIOSingleton<SimulatorManager>.I.currentLevelName.ToString())
+            if(level.name == ALRORIOSingleton<SimulatorManager>.I.currentLevelName)
             {
             	Debug.Log(level.name);
-                startingPosition = level.gameObject.transform.FindChild("Start/StartingPosition").transform;
+                startingPosition = level.transform.FindChild("Start/StartingPosition");
             }
         }
 
@@ -109,11 +109,11 @@ public class SceneVehicleSpawner : MonoBehaviour {
 			// point.
 			if(spawnAtOffset)
 			{
-				startingPosition.transform.position = new Vector3(startingPosition.transform.position.x, startingPosition.transform.position.y, startingPosition.transform.position.z + 2.5f);
+				startingPosition.position = new Vector3(startingPosition.position.x, startingPosition.position.y, startingPosition.position.z + 2.5f);
 			}
 			else
 			{
-				startingPosition.transform.position = new Vector3(startingPosition.transform.position.x, startingPosition.transform.position.y, startingPosition.transform.position.z - 2.5f);
+				startingPosition.position = new Vector3(startingPosition.position.x, startingPosition.position.y, startingPosition.position.z - 2.5f);
 			}
 			
 		}
@@ -126,15 +126,15 @@ public class SceneVehicleSpawner : MonoBehaviour {
             int tankIndex = carIndex - 100;
 
             playerCar = Instantiate(playerTanks[tankIndex],
-									startingPosition.transform.position,
-									startingPosition.transform.rotation) as GameObject;
+									startingPosition.position,
+									startingPosition.rotation);
         }
         else
         {
             //spawn the vehicle here
 		    playerCar = Instantiate(playerCars[carIndex],
-									startingPosition.transform.position,
-									startingPosition.transform.rotation) as GameObject;
+									startingPosition.position,
+									startingPosition.rotation);
 
 
 
@@ -228,18 +228,18 @@ public class SceneVehicleSpawner : MonoBehaviour {
 			{
 				// Moves the shared start point 5 units opposite to the player's 2.5 offset; the
 				// transform stays moved for later users such as lastCheckpointSpawnPoint.
-				startingPosition.transform.position = new Vector3(startingPosition.transform.position.x, startingPosition.transform.position.y, startingPosition.transform.position.z - 5f);
+				startingPosition.position = new Vector3(startingPosition.position.x, startingPosition.position.y, startingPosition.position.z - 5f);
 			}
 			else
 			{
-				startingPosition.transform.position = new Vector3(startingPosition.transform.position.x, startingPosition.transform.position.y, startingPosition.transform.position.z + 5f);
+				startingPosition.position = new Vector3(startingPosition.position.x, startingPosition.position.y, startingPosition.position.z + 5f);
 			}
 				
 		}
 
-		otherCar = (GameObject)Instantiate(otherCars[carIndex], 
-										   startingPosition.transform.position, 
-										   startingPosition.transform.rotation);
+		otherCar = Instantiate(otherCars[carIndex], 
+										   startingPosition.position, 
+										   startingPosition.rotation);
         //get respective AI patrol the same as the MP turn
         mp.otherPlayerCar = otherCar;
         // Hands the opponent and its waypoint script to the multiplayer manager.

@@ -13,8 +13,8 @@ public class SetCOM : MonoBehaviour {
         // Local COM position is scaled by this object's scale, so a child at z 1 on an object
         // scaled by 2 gives z 2.
         GetComponent<Rigidbody>().centerOfMass = new Vector3(
-            COM.transform.localPosition.x * transform.localScale.x,
-            COM.transform.localPosition.y * transform.localScale.y,
-            COM.transform.localPosition.z * transform.localScale.z);
+            COM.localPosition.x * transform.localScale.x,
+            COM.localPosition.y * transform.localScale.y,
+            COM.localPosition.z * transform.localScale.z);
     }
 }

@@ -142,7 +142,7 @@ public class Showroom : MonoBehaviour {
 			Destroy(currentCar);
 		}
 
-		currentCar = (GameObject)Instantiate(playerCars[carIndex],
+		currentCar = Instantiate(playerCars[carIndex],
 											 spawnTransform.position,
 											 spawnTransform.rotation);
 		
@@ -180,7 +180,7 @@ public class Showroom : MonoBehaviour {
             Destroy(currentCar);
         }
 
-        currentCar = (GameObject)Instantiate(VehicleList.Instance.dummySpecial,
+        currentCar = Instantiate(VehicleList.Instance.dummySpecial,
                                              spawnTransform.position,
                                              spawnTransform.rotation);
 
@@ -205,7 +205,7 @@ public class Showroom : MonoBehaviour {
         // Converts the 100-based tank index back to an array index.
         int tankIndex = carIndex - 100;
 
-        currentCar = (GameObject)Instantiate(playerTanks[tankIndex],
+        currentCar = Instantiate(playerTanks[tankIndex],
                                              spawnTransform.position,
                                              spawnTransform.rotation);
 
@@ -240,7 +240,7 @@ public class Showroom : MonoBehaviour {
 
 		SpawnCar();
 
-		ShowroomHandler.Instance.notEnoughCoins.gameObject.SetActive(false);
+		ShowroomHandler.Instance.notEnoughCoins.SetActive(false);
 
 		coolDownTime = 0.0f;
 
@@ -266,7 +266,7 @@ public class Showroom : MonoBehaviour {
 
 		SpawnCar();
 
-		ShowroomHandler.Instance.notEnoughCoins.gameObject.SetActive(false);
+		ShowroomHandler.Instance.notEnoughCoins.SetActive(false);
 
 		coolDownTime = 0.0f;
 	}
@@ -290,7 +290,7 @@ public class Showroom : MonoBehaviour {
 
         SpawnOneTank();
 
-        TankShowroomHandler.Instance.notEnoughCoins.gameObject.SetActive(false);
+        TankShowroomHandler.Instance.notEnoughCoins.SetActive(false);
 
         coolDownTime = 0.0f;
 
@@ -315,7 +315,7 @@ public class Showroom : MonoBehaviour {
 
         SpawnOneTank();
 
-        TankShowroomHandler.Instance.notEnoughCoins.gameObject.SetActive(false);
+        TankShowroomHandler.Instance.notEnoughCoins.SetActive(false);
 
         coolDownTime = 0.0f;
 

@@ -85,9 +85,9 @@ public class ShowroomHandler : MonoBehaviour {
 	{
 
 		// Car 0 is always owned.
-		if(! PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix() + "OwnedCarIndex" + 0.ToString()))
+		if(! PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix() + "OwnedCarIndex0"))
 			{
-				PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "OwnedCarIndex" + 0.ToString(), 1);
+				PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "OwnedCarIndex0", 1);
 			}
 		editorButton.interactable = false;
 
@@ -111,8 +111,8 @@ public class ShowroomHandler : MonoBehaviour {
 
 		if (unlockByTime == true) {
 			// Time in seconds split into minutes and seconds, so 125 becomes 02:05.
-			bestTimeMin = Mathf.FloorToInt(float.Parse(currentBestTime.ToString()) / 60);
-			bestTimeSec = Mathf.FloorToInt(float.Parse(currentBestTime.ToString()) - (bestTimeMin*60));
+			bestTimeMin = Mathf.FloorToInt(currentBestTime / 60f);
+			bestTimeSec = Mathf.FloorToInt(currentBestTime - (bestTimeMin*60));
 
 			infoLabel.text = "Current best Time Trial time: " + string.Format(format,bestTimeMin, bestTimeSec);
 		}
@@ -149,7 +149,7 @@ public class ShowroomHandler : MonoBehaviour {
 
 		if(isUnlocked[carIndex])
 		{
-			buyThisVehicle.gameObject.SetActive(false);
+			buyThisVehicle.SetActive(false);
 			priceLabel.gameObject.SetActive(false);
 			selectButton.SetActive(true);
 			infoLabelBg.SetActive(false);
@@ -164,7 +164,7 @@ public class ShowroomHandler : MonoBehaviour {
 
 			if(unlockByTime == true)
 			{
-					buyThisVehicle.gameObject.SetActive(true);
+					buyThisVehicle.SetActive(true);
 					infoLabelBg.SetActive(true);
 
 					// Here price holds a time in seconds rather than coins.
@@ -183,25 +183,25 @@ public class ShowroomHandler : MonoBehaviour {
 
 					priceLabel.gameObject.SetActive(true);
 
-					int min = Mathf.FloorToInt(float.Parse(vehiclePrices[carIndex].ToString()) / 60);
-					int sec = Mathf.FloorToInt(float.Parse(vehiclePrices[carIndex].ToString()) - (min*60));
+					int min = Mathf.FloorToInt(vehiclePrices[carIndex] / 60f);
+					int sec = Mathf.FloorToInt(vehiclePrices[carIndex] - (min*60));
 
 					priceLabel.text = "Beat " + string.Format(format, min, sec) + " in Time Trial mode to unlock this car.";
 			}
 
 			if(unlockByStars == true)
 			{
-				buyThisVehicle.gameObject.SetActive(true);
+				buyThisVehicle.SetActive(true);
 					infoLabelBg.SetActive(true);
 				
 					// Stars are kept in the same playerCoins counter as cash.
 					if(playerCoins >= vehiclePrices[carIndex])
 					{
-						buyThisVehicle.gameObject.GetComponentInChildren<Image>().sprite = buyOn;
+						buyThisVehicle.GetComponentInChildren<Image>().sprite = buyOn;
 					}
 					else
 					{
-						buyThisVehicle.gameObject.GetComponentInChildren<Image>().sprite = buyOff;
+						buyThisVehicle.GetComponentInChildren<Image>().sprite = buyOff;
 					}
 					
 					selectButton.SetActive(false);
@@ -215,7 +215,7 @@ public class ShowroomHandler : MonoBehaviour {
 
 			if(unlockByCash == true)
 			{
-				buyThisVehicle.gameObject.SetActive(true);
+				buyThisVehicle.SetActive(true);
 					infoLabelBg.SetActive(true);
 				
 					if(playerCoins >= vehiclePrices[carIndex])
@@ -238,16 +238,16 @@ public class ShowroomHandler : MonoBehaviour {
 
             if (unlockByLevel == true)
             {
-                buyThisVehicle.gameObject.SetActive(true);
+                buyThisVehicle.SetActive(true);
 				infoLabelBg.SetActive(true);
 
                 if (unlockedLevelCount >= vehiclePrices[carIndex])
                 {
-                    buyThisVehicle.gameObject.GetComponentInChildren<Image>().sprite = buyOn;
+                    buyThisVehicle.GetComponentInChildren<Image>().sprite = buyOn;
                 }
                 else
                 {
-                    buyThisVehicle.gameObject.GetComponentInChildren<Image>().sprite = buyOff;
+                    buyThisVehicle.GetComponentInChildren<Image>().sprite = buyOff;
                 }
 
 				selectButton.SetActive(false);
@@ -302,10 +302,10 @@ public class ShowroomHandler : MonoBehaviour {
 		{
 			if (unlockByTime == true) {
 				notEnoughCoins.SetActive(true);
-				int min = Mathf.FloorToInt(float.Parse(vehiclePrices[carIndex].ToString()) / 60);
-				int sec = Mathf.FloorToInt(float.Parse(vehiclePrices[carIndex].ToString()) - (min * 60));
+				int min = Mathf.FloorToInt(vehiclePrices[carIndex] / 60f);
+				int sec = Mathf.FloorToInt(vehiclePrices[carIndex] - (min * 60));
 
-				notEnoughCoins.GetComponentInChildren<Text>().text = "Reach " + string.Format(format, min, sec).ToString() + " in Time Trial to unlock.";
+				notEnoughCoins.GetComponentInChildren<Text>().text = "Reach " + string.Format(format, min, sec) + " in Time Trial to unlock.";
 			}
 
 			if(unlockByStars == true)

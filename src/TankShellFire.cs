@@ -9,7 +9,7 @@ public class TankShellFire : MonoBehaviour {
 
     public void FireProjectile()
     {
-        GameObject shell = Instantiate(shellPrefab, muzzle.position, muzzle.rotation) as GameObject;     //spawn shell at muzzle
+        GameObject shell = Instantiate(shellPrefab, muzzle.position, muzzle.rotation);     //spawn shell at muzzle
         shell.GetComponent<Rigidbody>().AddForce(muzzle.forward * shellForce, ForceMode.Impulse);       //and push it out
     }//end FireProjectile
 

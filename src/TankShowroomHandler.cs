@@ -97,8 +97,8 @@ public class TankShowroomHandler : MonoBehaviour {
 		if(unlockByTime){
 			// The best time is stored as whole seconds, e.g. 130 splits into 2 minutes and 10
 			// seconds.
-			bestTimeMin = Mathf.FloorToInt(float.Parse(currentBestTime.ToString())/60f);
-			bestTimeSec = Mathf.FloorToInt(float.Parse(currentBestTime.ToString()) - (bestTimeMin*60));
+			bestTimeMin = Mathf.FloorToInt(currentBestTime/60f);
+			bestTimeSec = Mathf.FloorToInt(currentBestTime - (bestTimeMin*60));
 			
 			infoLabel.text = "Current best Time Trial time: " + string.Format(format, bestTimeMin, bestTimeSec);
 		}
@@ -155,7 +155,7 @@ public class TankShowroomHandler : MonoBehaviour {
 		// If more than one unlock mode is enabled, the later block overwrites the earlier one's
 		// price text and button state.
 		if (isUnlocked [arrayIndex]) {
-			buyThisVehicle.gameObject.SetActive (false);
+			buyThisVehicle.SetActive (false);
 			priceLabel.gameObject.SetActive (false);
 			selectButton.SetActive (true);
 			infoLabelBg.SetActive (false);
@@ -165,7 +165,7 @@ public class TankShowroomHandler : MonoBehaviour {
 		} else {
 			editorButton.interactable = false;
 			if (unlockByTime) {
-				buyThisVehicle.gameObject.SetActive (true);
+				buyThisVehicle.SetActive (true);
 				infoLabelBg.SetActive (true);
 
 				// vehiclePrices holds the threshold for whichever mode is on: seconds here,
@@ -185,8 +185,8 @@ public class TankShowroomHandler : MonoBehaviour {
 				selectButton.SetActive (false);
 				priceLabel.gameObject.SetActive (true);
 
-				int bestTimeMinRequired = Mathf.FloorToInt(float.Parse(vehiclePrices [arrayIndex].ToString()) / 60f);
-				int bestTimeSecRequired = Mathf.FloorToInt(float.Parse(vehiclePrices [arrayIndex].ToString()) - (bestTimeMinRequired*60));
+				int bestTimeMinRequired = Mathf.FloorToInt(vehiclePrices [arrayIndex] / 60f);
+				int bestTimeSecRequired = Mathf.FloorToInt(vehiclePrices [arrayIndex] - (bestTimeMinRequired*60));
 
 				priceLabel.text = "Beat " + string.Format(format, bestTimeMinRequired, bestTimeSecRequired) + " in Time Trial mode to unlock this car.";
 			}
@@ -197,14 +197,14 @@ public class TankShowroomHandler : MonoBehaviour {
 
 
 			if (unlockByStars) {
-				buyThisVehicle.gameObject.SetActive (true);
+				buyThisVehicle.SetActive (true);
 				infoLabelBg.SetActive (true);
 
 					// Stars are compared against playerCoins, the same counter used for cash.
 					if (playerCoins >= vehiclePrices [arrayIndex]) {
-						buyThisVehicle.gameObject.GetComponentInChildren<Image> ().sprite = buyOn;
+						buyThisVehicle.GetComponentInChildren<Image> ().sprite = buyOn;
 					} else {
-						buyThisVehicle.gameObject.GetComponentInChildren<Image> ().sprite = buyOff;
+						buyThisVehicle.GetComponentInChildren<Image> ().sprite = buyOff;
 					}
 	
 
@@ -213,7 +213,7 @@ public class TankShowroomHandler : MonoBehaviour {
 				priceLabel.text = "Earn " + vehiclePrices [arrayIndex].ToString () + " stars in Time Trial mode to unlock this car.";
 			}
 			if (unlockByCash) {
-				buyThisVehicle.gameObject.SetActive (true);
+				buyThisVehicle.SetActive (true);
 				infoLabelBg.SetActive (true);
 				if (playerCoins >= vehiclePrices [arrayIndex]) {
 					
@@ -231,14 +231,14 @@ public class TankShowroomHandler : MonoBehaviour {
 			}
 
 			if (unlockByLevel) {
-				buyThisVehicle.gameObject.SetActive (true);
+				buyThisVehicle.SetActive (true);
 				infoLabelBg.SetActive (true);
 
 				// Uses the unlocked level count read once in Start.
 				if (unlockedLevelCount >= vehiclePrices [arrayIndex]) {
-					buyThisVehicle.gameObject.GetComponentInChildren<Image> ().sprite = buyOn;
+					buyThisVehicle.GetComponentInChildren<Image> ().sprite = buyOn;
 				} else {
-					buyThisVehicle.gameObject.GetComponentInChildren<Image> ().sprite = buyOff;
+					buyThisVehicle.GetComponentInChildren<Image> ().sprite = buyOff;
 				}
 				selectButton.SetActive (false);
 				priceLabel.gameObject.SetActive (true);
@@ -289,10 +289,10 @@ public class TankShowroomHandler : MonoBehaviour {
 			if (unlockByTime) {
 
 				notEnoughCoins.SetActive (true);
-				int bestTimeMinRequired = Mathf.FloorToInt (float.Parse (vehiclePrices [arrayIndex].ToString ()) / 60f);
-				int bestTimeSecRequired = Mathf.FloorToInt (float.Parse (vehiclePrices [arrayIndex].ToString ()) - (bestTimeMinRequired * 60));
+				int bestTimeMinRequired = Mathf.FloorToInt (vehiclePrices [arrayIndex] / 60f);
+				int bestTimeSecRequired = Mathf.FloorToInt (vehiclePrices [arrayIndex] - (bestTimeMinRequired * 60));
 
-				notEnoughCoins.GetComponentInChildren<Text>().text = "Reach " + string.Format (format, bestTimeMinRequired, bestTimeSecRequired).ToString () + " in Time Trial to unlock.";
+				notEnoughCoins.GetComponentInChildren<Text>().text = "Reach " + string.Format (format, bestTimeMinRequired, bestTimeSecRequired) + " in Time Trial to unlock.";
 			}
 
 			

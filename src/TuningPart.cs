@@ -105,7 +105,7 @@ public class TuningPart : MonoBehaviour {
 		} else { // everywhere else
 			currentCarIndex = PlayerPrefs.GetInt (VehicleList.Instance.getPrefsPrefix () + "CarIndex"); // get the current car prefabIndex from PlayerPrefs
 		}
-		Debug.Log ("Applying color values for part " + gameObject.name.ToString()  + ", carIndex: " + currentCarIndex);
+		Debug.Log ("Applying color values for part " + gameObject.name  + ", carIndex: " + currentCarIndex);
 
 		// APPLY COLOR VALUES IF STORED
 		string carColorString = PlayerPrefs.GetString (VehicleList.Instance.getPrefsPrefix () + "_carIndex_" + currentCarIndex + "_current_color_" + gameObject.name);
@@ -116,7 +116,7 @@ public class TuningPart : MonoBehaviour {
 			string[] rgb = carColorString.Split(',');
 			// Only the first three values are read, so any fourth value in the string is ignored;
 			// fewer than three throws.
-			Color colorRgb = new Color(System.Single.Parse(rgb[0]), System.Single.Parse(rgb[1]), System.Single.Parse(rgb[2]));
+			Color colorRgb = new Color(float.Parse(rgb[0]), float.Parse(rgb[1]), float.Parse(rgb[2]));
 
 			renderers = new Renderer[parts.Length];
 			int k = 0;
@@ -171,7 +171,7 @@ public class TuningPart : MonoBehaviour {
 		// -----------------------------------------------------
 		// check if should load old parts from PlayerPrefs:
 		
-		if(PlayerPrefs.HasKey("" + VehicleList.Instance.getPrefsPrefix () + "_carIndex_"+ currentCarIndex +"_part_" + gameObject.name)){
+		if(PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix () + "_carIndex_"+ currentCarIndex +"_part_" + gameObject.name)){
 			partIndex = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_carIndex_"+ currentCarIndex +"_part_" + gameObject.name);
 			oldActivePartIndex = partIndex;
 			// Assumes the saved index is within the current child count; a higher one throws here.
@@ -203,9 +203,9 @@ public class TuningPart : MonoBehaviour {
 			activePartIndex=0;
 		}
 		foreach(GameObject g in parts){
-			g.gameObject.SetActive(false);
+			g.SetActive(false);
 		}
-		parts[activePartIndex].gameObject.SetActive(true);
+		parts[activePartIndex].SetActive(true);
 		currentActivePart = parts[activePartIndex];
 	}
 	
@@ -223,9 +223,9 @@ public class TuningPart : MonoBehaviour {
 			activePartIndex=parts.Length-1;
 		}
 		foreach(GameObject g in parts){
-			g.gameObject.SetActive(false);
+			g.SetActive(false);
 		}
-		parts[activePartIndex].gameObject.SetActive(true);
+		parts[activePartIndex].SetActive(true);
 		currentActivePart = parts[activePartIndex];
 	}
 	

@@ -72,11 +72,11 @@ public class Turret_CS : MonoBehaviour {
 
         trans = transform;
         // The gun's rest rotation. The gun only rotates toward aims within maxGunAngle of this.
-        qGunStart = gun.transform.localRotation;
+        qGunStart = gun.localRotation;
         vdm = trans.root.GetComponent<VoxelDamageManager>();
         ph = trans.root.GetComponent<PlayerHandler>();
 
-        Transform playerTransformInfo = trans.root.transform;
+        Transform playerTransformInfo = trans.root;
 
         if (playerTransformInfo.tag == "Player")
         {
@@ -106,7 +106,7 @@ public class Turret_CS : MonoBehaviour {
             playerObject = ALRORIOSingleton<GameManager>.I.playerObject;
             // Only direct children of "Turret" tagged "TurretUpper" are used. If none exists,
             // aiGun or aiLaser stays null and firing throws.
-            Transform turretInfo = gameObject.transform.FindChild("Turret").transform;
+            Transform turretInfo = transform.FindChild("Turret");
 
             foreach (Transform o in turretInfo)
             {
@@ -146,7 +146,7 @@ public class Turret_CS : MonoBehaviour {
         }
 
         // Rest rotations that the turret eases back to when it has no target.
-        qGunCache = gun.transform.localRotation;
+        qGunCache = gun.localRotation;
         qTurretCache = trans.localRotation;
 
         if (isItSpecial == "No")
@@ -207,10 +207,10 @@ public class Turret_CS : MonoBehaviour {
 
                     // hitTag keeps the last hit when the ray misses, so a miss can still fire
                     // based on an older hit.
-                    if (Physics.Raycast(gun.transform.position, gun.forward, out hit, maxTargetingDistance))
+                    if (Physics.Raycast(gun.position, gun.forward, out hit, maxTargetingDistance))
                     {
 
-                        hitTag = hit.collider.gameObject.transform.root.tag;
+                        hitTag = hit.collider.transform.root.tag;
 
                     }
 
@@ -405,13 +405,13 @@ public class Turret_CS : MonoBehaviour {
             if (target != null)
             {
 
-                float distanceFromTarget = (target.transform.position - transform.position).sqrMagnitude;
+                float distanceFromTarget = (target.position - transform.position).sqrMagnitude;
 
                 if (distanceFromTarget >= maxTargetingDistance * maxTargetingDistance)
                 {
 
                     canSeek = true;
-                    TankLockTarget tlock = (TankLockTarget)FindObjectOfType(typeof(TankLockTarget));
+                    TankLockTarget tlock = FindObjectOfType<TankLockTarget>();
                     tlock.LockToggleOnClick();
 
                 }

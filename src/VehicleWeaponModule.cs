@@ -199,16 +199,16 @@ public class VehicleWeaponModule : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.05f);
 
-		turret = GameObject.FindGameObjectWithTag("Turret").gameObject.GetComponent<Turret_CS>();
+		turret = GameObject.FindGameObjectWithTag("Turret").GetComponent<Turret_CS>();
 		isLaser = turret.isLaser;
 
 		if(isLaser)
 		{
-			laser = GameObject.FindGameObjectWithTag("TurretUpper").gameObject.GetComponent<csLaserFireController>(); 
+			laser = GameObject.FindGameObjectWithTag("TurretUpper").GetComponent<csLaserFireController>(); 
 		}
 		else
 		{
-			gun = GameObject.FindGameObjectWithTag("TurretUpper").gameObject.GetComponent<csGun>();
+			gun = GameObject.FindGameObjectWithTag("TurretUpper").GetComponent<csGun>();
 			maxReloadTime = gun.MaxReloadDelayTime;
 		
 			if(sceneIndex > 1 && reloadSlider != null)
@@ -263,9 +263,9 @@ public class VehicleWeaponModule : MonoBehaviour
 		
 		foreach(Transform bullet in pooledBullets)
 		{
-			Transform instantiatedBullet = Instantiate(bulletRef, bulletRef.transform.position, bulletRef.transform.rotation) as Transform;
+			Transform instantiatedBullet = Instantiate(bulletRef, bulletRef.position, bulletRef.rotation);
 			pooledBullets[index] = instantiatedBullet;
-			pooledBullets[index].transform.parent = turret.transform;
+			pooledBullets[index].parent = turret.transform;
 			pooledBullets[index].GetComponent<Rigidbody>().isKinematic = true; 
 			
 			index++;
@@ -286,7 +286,7 @@ public class VehicleWeaponModule : MonoBehaviour
 		{
 			GameObject currentBullet = gun.Bullet.gameObject;
 		
-			if(currentBullet.gameObject.name == "Rocket" || currentBullet.gameObject.name == "MiniRocket" || currentBullet.gameObject.name == "TankShell")
+			if(currentBullet.name == "Rocket" || currentBullet.name == "MiniRocket" || currentBullet.name == "TankShell")
 			{
 				// Damage and ammo are percentages. A value of 150 scales hit force by 1.5;
 				// MaxBulletAmmo 10 at 125 becomes ceil(12.5) = 13.
@@ -304,7 +304,7 @@ public class VehicleWeaponModule : MonoBehaviour
 				}
 			}
 		
-			if(currentBullet.gameObject.name == "Bullet" || currentBullet.gameObject.name == "Pellet")
+			if(currentBullet.name == "Bullet" || currentBullet.name == "Pellet")
 			{
 				currentBullet.GetComponent<csGunBullet>().RigidBodyHitForce *= currentDamageUpgradeValue/100;
 				currentBullet.GetComponent<csGunBullet>().RigidBodyHitRadious *= currentDamageUpgradeValue/100;
@@ -320,7 +320,7 @@ public class VehicleWeaponModule : MonoBehaviour
 				}
 			}
 		
-			if(currentBullet.gameObject.name == "Laser-OnceFiring")
+			if(currentBullet.name == "Laser-OnceFiring")
 			{
 				currentBullet.GetComponent<csLaser_OnceFiring>().RigidBodyHitForce *= currentDamageUpgradeValue/100;
 				currentBullet.GetComponent<csLaser_OnceFiring>().RigidbodyHitRadious *= currentDamageUpgradeValue/100;

@@ -122,7 +122,7 @@ public class VoxelArenaManager : MonoBehaviour {
         for (int i = 0; i < maxPoolSize; i++)               //for all cars
         {
             int rndCar = UnityEngine.Random.Range(0, opponentIndexLimit);  //randomly choose the car
-            GameObject opponentCar = Instantiate(VehicleList.Instance.opponentCars[rndCar], inactivePosition.position, inactivePosition.rotation) as GameObject;   //instantiate it at inactive position
+            GameObject opponentCar = Instantiate(VehicleList.Instance.opponentCars[rndCar], inactivePosition.position, inactivePosition.rotation);   //instantiate it at inactive position
             allAiTransforms[i] = opponentCar.transform;
             opponentCar.GetComponent<VoxelDamageManager>().poolCarIndex = i;                                //set its pooling indexes
             opponentCar.GetComponent<VoxelDamageManager>().isActive = false;
@@ -151,7 +151,7 @@ public class VoxelArenaManager : MonoBehaviour {
             yield return new WaitForSeconds(0.1f);          //wait a bit
 
             int spawnedCarIndex = UnityEngine.Random.Range(0, maxOpponentIndex);    //random it
-            GameObject opponentCar = Instantiate(VehicleList.Instance.opponentCars[spawnedCarIndex], inactivePosition.position, inactivePosition.rotation) as GameObject;   //instantiate it at inactive position
+            GameObject opponentCar = Instantiate(VehicleList.Instance.opponentCars[spawnedCarIndex], inactivePosition.position, inactivePosition.rotation);   //instantiate it at inactive position
             allAiTransforms[i] = opponentCar.transform;     
             opponentCar.GetComponent<VoxelDamageManager>().poolCarIndex = i;                                //set its pooling indexes
             opponentCar.GetComponent<VoxelDamageManager>().isActive = false;

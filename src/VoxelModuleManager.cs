@@ -138,7 +138,7 @@ public class VoxelModuleManager : MonoBehaviour
 		
 		// Uses the saved index before anything spawns, with no bounds check against the array. An
 		// unknown moduleType keeps the previous activeModules.
-		moduleNumLabel.text = activeModules[currentModuleIndex].gameObject.name.ToString();
+		moduleNumLabel.text = activeModules[currentModuleIndex].name;
 
 		string camTag = moduleType + "CamTarget";
 		string activeModuleTag = moduleType + "Module";
@@ -211,7 +211,7 @@ public class VoxelModuleManager : MonoBehaviour
 		PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "_" + activeModuleName + "Module", currentModuleIndex);
 		Debug.Log("Setting " + VehicleList.Instance.getPrefsPrefix() + "_" + activeModuleName + "Module, index value: " + currentModuleIndex);
 
-		moduleNumLabel.text = currentSpawnedModule.gameObject.name.ToString();
+		moduleNumLabel.text = currentSpawnedModule.name;
 	}
 	
 	public void PrevActiveModule()
@@ -256,7 +256,7 @@ public class VoxelModuleManager : MonoBehaviour
 		PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "_" + activeModuleName + "Module", currentModuleIndex);
 		Debug.Log("Setting " + VehicleList.Instance.getPrefsPrefix() + "_" + activeModuleName + "Module, index value: " + currentModuleIndex);
 		
-		moduleNumLabel.text = currentSpawnedModule.gameObject.name.ToString();
+		moduleNumLabel.text = currentSpawnedModule.name;
 	}
 	
 	private void SpawnModuleByIndex(int modIndex)
@@ -268,7 +268,7 @@ public class VoxelModuleManager : MonoBehaviour
 			Destroy(child.gameObject); 
 		}
 		
-		currentSpawnedModule = Instantiate(activeModules[modIndex], currentModuleTransform.position, currentModuleTransform.rotation) as GameObject;
+		currentSpawnedModule = Instantiate(activeModules[modIndex], currentModuleTransform.position, currentModuleTransform.rotation);
 		// The clone suffix is stripped so the label shows the prefab name.
 		currentSpawnedModule.name = currentSpawnedModule.name.Replace("(Clone)", string.Empty);
 		currentSpawnedModule.transform.SetParent(currentModuleTransform);

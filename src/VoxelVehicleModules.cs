@@ -24,7 +24,7 @@ public class VoxelVehicleModules : MonoBehaviour
 	void Start () 
 	{
 		//assigning reference to VoxelModuleManager class
-		vmm = FindObjectOfType(typeof(VoxelModuleManager)) as VoxelModuleManager;
+		vmm = FindObjectOfType<VoxelModuleManager>();
 		CheckForActiveModules();
 		SetUpActiveModules();
 	}
@@ -87,19 +87,19 @@ public class VoxelVehicleModules : MonoBehaviour
 		// Saved indices index the manager's arrays directly, and an index past an array's end
 		// throws. Each module is placed at its slot's pose, then parented. Existing children of
 		// the slot are not removed here.
-		GameObject currentAmmoMod = Instantiate(vmm.ammoModules[ammoModIndex], ammoModule.transform.position, ammoModule.transform.rotation) as GameObject;
+		GameObject currentAmmoMod = Instantiate(vmm.ammoModules[ammoModIndex], ammoModule.transform.position, ammoModule.transform.rotation);
 		currentAmmoMod.transform.SetParent(ammoModule.transform);
 		
-		GameObject currentArmorMod = Instantiate(vmm.armorModules[armorModIndex], armorModule.transform.position, armorModule.transform.rotation) as GameObject;
+		GameObject currentArmorMod = Instantiate(vmm.armorModules[armorModIndex], armorModule.transform.position, armorModule.transform.rotation);
 		currentArmorMod.transform.SetParent(armorModule.transform);
 		
-		GameObject currentEngineMod = Instantiate(vmm.engineModules[engineModIndex], engineModule.transform.position, engineModule.transform.rotation) as GameObject;
+		GameObject currentEngineMod = Instantiate(vmm.engineModules[engineModIndex], engineModule.transform.position, engineModule.transform.rotation);
 		currentEngineMod.transform.SetParent(engineModule.transform);
 		
-		GameObject currentSpecialMod = Instantiate(vmm.specialModules[specialModIndex], specialModule.transform.position, specialModule.transform.rotation) as GameObject;
+		GameObject currentSpecialMod = Instantiate(vmm.specialModules[specialModIndex], specialModule.transform.position, specialModule.transform.rotation);
 		currentSpecialMod.transform.SetParent(specialModule.transform);
 		
-		GameObject currentWeaponMod = Instantiate(vmm.weaponModules[weaponModIndex], weaponModule.transform.position, weaponModule.transform.rotation) as GameObject;
+		GameObject currentWeaponMod = Instantiate(vmm.weaponModules[weaponModIndex], weaponModule.transform.position, weaponModule.transform.rotation);
 		currentWeaponMod.transform.SetParent(weaponModule.transform);
 	}
 	
