@@ -267,8 +267,7 @@ public class GameManager : ALRORIOSingleton<GameManager> {
     /// </summary>
     public void DeductCoins() {
         totalCoinObjects--;
-        int coinsCollected = 0;
-        coinsCollected = totalCoinObjectsInLevel - totalCoinObjects;
+        int coinsCollected = totalCoinObjectsInLevel - totalCoinObjects;
         MenuHandlerGameplay.Instance.coinsNumberLabel.text = coinsCollected + " / " + totalCoinObjectsInLevel.ToString();
 
         // Extra calls after zero would go negative. This clamp keeps the count at zero, and
@@ -288,8 +287,7 @@ public class GameManager : ALRORIOSingleton<GameManager> {
     /// </summary>
     public void DeductRings() {
         totalRingObjects--;
-        int ringsCollected = 0;
-        ringsCollected = totalRingObjectsInLevel - totalRingObjects;
+        int ringsCollected = totalRingObjectsInLevel - totalRingObjects;
         MenuHandlerGameplay.Instance.ringsNumberLabel.text = ringsCollected + " / " + totalRingObjectsInLevel.ToString();
 
         if (totalRingObjects <= 0) {
@@ -307,15 +305,11 @@ public class GameManager : ALRORIOSingleton<GameManager> {
     }
 
     public Vector3 getCurrentPlayerTransformPosition(GameObject player) {
-        Vector3 playerTransformPosition;
-        playerTransformPosition = player.transform.position;
-        return playerTransformPosition;
+        return player.transform.position;
     }
 
     public Quaternion getCurrentPlayerTransformRotation(GameObject player) {
-        Quaternion playerTransformRotation;
-        playerTransformRotation = player.transform.rotation;
-        return playerTransformRotation;
+        return player.transform.rotation;
     }
 
 

@@ -112,8 +112,7 @@ public class RewardsHandler : MonoBehaviour
     private void SoundEffects(AudioClip sfxClip)
     {
 
-        GameObject tempAudio;
-        tempAudio = new GameObject(sfxClip.name);
+        GameObject tempAudio = new GameObject(sfxClip.name);
 
         tempAudio.AddComponent<AudioSource>();
 
@@ -190,17 +189,14 @@ public class RewardsHandler : MonoBehaviour
             int minute = int.Parse(parts[4]);
             int second = int.Parse(parts[5]);
 
-            DateTime result = new DateTime(year, month, day, hour, minute, second);
-
-            return result;
+            return new DateTime(year, month, day, hour, minute, second);
         }
 
         else {
 
             // With no saved value, a fixed old date makes the elapsed time large, so the buttons
             // show.
-            DateTime result = new DateTime(2017, 1, 1, 0, 0, 0);
-            return result;
+            return new DateTime(2017, 1, 1, 0, 0, 0);
 
         }
 
@@ -209,15 +205,7 @@ public class RewardsHandler : MonoBehaviour
     public string SetPrefString(DateTime t)
     {
 
-        int year = t.Year;
-        int month = t.Month;
-        int day = t.Day;
-        int hour = t.Hour;
-        int minute = t.Minute;
-        int second = t.Second;
-
-        string result = day + "." + month + "." + year + "." + hour + "." + minute + "." + second;
-        return result;
+        return t.Day + "." + t.Month + "." + t.Year + "." + t.Hour + "." + t.Minute + "." + t.Second;
 
     }
 
@@ -234,8 +222,7 @@ public class RewardsHandler : MonoBehaviour
     public int CalcTimeDiff(DateTime now, DateTime before)
     {
 
-        int result = (int)(now - before).TotalSeconds;
-        return result;
+        return (int)(now - before).TotalSeconds;
 
     }
 

@@ -200,11 +200,10 @@ public class TankUpgradeHandler : MonoBehaviour {
 		// maxUpgrades.
 		if(playerCash >= priceTopSpeed[selectedCarIndex] && currentSpeedUpgradeIndex < maxUpgrades)
 		{
-			int newCurrentSpeedUpgradeIndex = currentSpeedUpgradeIndex + 1;
 			currentSpeedUpgradeIndex += 1;
 			selectedCarIndex += 100;
-			Debug.Log (VehicleList.Instance.getPrefsPrefix () + "SpeedIndex_" + selectedCarIndex.ToString ()  + ", upgIndex: " + newCurrentSpeedUpgradeIndex);
-			PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix () + "SpeedIndex_" + selectedCarIndex.ToString (), newCurrentSpeedUpgradeIndex); // apply new speed
+			Debug.Log (VehicleList.Instance.getPrefsPrefix () + "SpeedIndex_" + selectedCarIndex.ToString ()  + ", upgIndex: " + currentSpeedUpgradeIndex);
+			PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix () + "SpeedIndex_" + selectedCarIndex.ToString (), currentSpeedUpgradeIndex); // apply new speed
 			selectedCarIndex -= 100;
 			// Coins are deducted only after the index is saved, and the new balance is saved
 			// straight away.
@@ -218,12 +217,11 @@ public class TankUpgradeHandler : MonoBehaviour {
 	public void UpgradeDriveForce (){
 		if(playerCash >= priceDriveForce[selectedCarIndex] && currentForceUpgradeIndex < maxUpgrades)
 		{
-			int newCurrentForceUpgradeIndex = currentForceUpgradeIndex + 1;
 			currentForceUpgradeIndex += 1;
 			selectedCarIndex += 100;
 
-			Debug.Log (VehicleList.Instance.getPrefsPrefix () + "ForceIndex_" + selectedCarIndex.ToString ()  + ", upgIndex: " + newCurrentForceUpgradeIndex);
-			PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix () + "ForceIndex_" + selectedCarIndex.ToString (), newCurrentForceUpgradeIndex); // apply new force
+			Debug.Log (VehicleList.Instance.getPrefsPrefix () + "ForceIndex_" + selectedCarIndex.ToString ()  + ", upgIndex: " + currentForceUpgradeIndex);
+			PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix () + "ForceIndex_" + selectedCarIndex.ToString (), currentForceUpgradeIndex); // apply new force
 			selectedCarIndex -= 100;
 			MenuHandlerMainMenu.Instance.playerCoins -= priceDriveForce[selectedCarIndex];
 			playerCash = MenuHandlerMainMenu.Instance.playerCoins;
@@ -235,12 +233,11 @@ public class TankUpgradeHandler : MonoBehaviour {
 	public void UpgradeAimSpeed (){
 		if(playerCash >= priceAimSpeed[selectedCarIndex] && currentAimSpeedUpgradeIndex < maxUpgrades)
 		{
-			int newCurrentAimSpeedUpgradeIndex = currentAimSpeedUpgradeIndex + 1;
 			currentAimSpeedUpgradeIndex += 1;
 			selectedCarIndex += 100;
 			
-			Debug.Log (VehicleList.Instance.getPrefsPrefix () + "AimSpeedIndex_" + selectedCarIndex.ToString ()  + ", upgIndex: " + newCurrentAimSpeedUpgradeIndex);
-			PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix () + "AimSpeedIndex_" + selectedCarIndex.ToString (), newCurrentAimSpeedUpgradeIndex); // apply new aim speed
+			Debug.Log (VehicleList.Instance.getPrefsPrefix () + "AimSpeedIndex_" + selectedCarIndex.ToString ()  + ", upgIndex: " + currentAimSpeedUpgradeIndex);
+			PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix () + "AimSpeedIndex_" + selectedCarIndex.ToString (), currentAimSpeedUpgradeIndex); // apply new aim speed
 			selectedCarIndex -= 100;
 			MenuHandlerMainMenu.Instance.playerCoins -= priceAimSpeed[selectedCarIndex];
 			playerCash = MenuHandlerMainMenu.Instance.playerCoins;

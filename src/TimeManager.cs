@@ -38,8 +38,6 @@ public class TimeManager : ALRORIOSingleton<TimeManager>
 
         if (!GameManager.Instance.brakeOnStart) {
 
-            float tot = timer;
-
             // set our marker = timer to indicate when the timer started
             if (marker == -1)
                 marker = timer;
@@ -63,11 +61,10 @@ public class TimeManager : ALRORIOSingleton<TimeManager>
                 gameObject.SetActive(false);
             }
 
-            tot = left;
             // Now convert the timer float to a minute:second format
-            minutes = Mathf.FloorToInt(tot / 60F);
+            minutes = Mathf.FloorToInt(left / 60F);
 
-            seconds = Mathf.FloorToInt(tot - minutes * 60);
+            seconds = Mathf.FloorToInt(left - minutes * 60);
 
         }
 
@@ -95,7 +92,6 @@ public class TimeManager : ALRORIOSingleton<TimeManager>
 
             minutes = Mathf.FloorToInt(tot / 60F);
             seconds = Mathf.FloorToInt(tot - minutes * 60);
-            float miliseconds = (timer - Mathf.Floor(timer));
 
         }
 
@@ -119,7 +115,7 @@ public class TimeManager : ALRORIOSingleton<TimeManager>
         seconds = Mathf.FloorToInt(tot - minutes * 60);
 
 
-        return string.Format(TimeManager.format, minutes, seconds);
+        return string.Format(format, minutes, seconds);
     }
 
     public float getTimePassed() {

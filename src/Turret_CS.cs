@@ -359,8 +359,6 @@ public class Turret_CS : MonoBehaviour {
     private void FindPlayerTarget()
     {
 
-        SAICSmartAICar caution = trans.root.GetComponent<SAICSmartAICar>();
-
         if (playerObject != null)
         {
 
