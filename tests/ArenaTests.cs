@@ -85,7 +85,7 @@ public class ArenaTests : GameTest
         NoScriptErrors();
     }
 
-    // Mend: only a car run with a time limit (survival) gets the time bonus.
+    // Only a car run with a time limit (survival) gets the time bonus.
     [Theory]
     [InlineData("No", 0, "Yes")]
     [InlineData("No", 0, "No")]
@@ -130,7 +130,7 @@ public class ArenaTests : GameTest
         NoScriptErrors();
     }
 
-    // Mend: a wreck stays active until it is recycled, so it is not sent in again while dead.
+    // A wreck stays active until it is recycled, so it is not sent in again while dead.
     [Fact]
     public void CrushedOpponentKeepsItsSlotUntilRecycled()
     {
@@ -344,7 +344,7 @@ public class ArenaTests : GameTest
         return module;
     }
 
-    // Mend: with no upgrade bought, the module keeps the turret's own aim and range and a full clip.
+    // With no upgrade bought, the module keeps the turret's own aim and range and a full clip.
     [Fact]
     public void WeaponModuleWithoutUpgradesKeepsTheTurretsOwnValuesAndTargets()
     {

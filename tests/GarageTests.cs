@@ -213,7 +213,7 @@ public class GarageTests : GameTest
         NoScriptErrors();
     }
 
-    // Mend: the tank shop reads the menu's coins each frame, so cash spent on a car is gone there too.
+    // The tank shop reads the menu's coins each frame, so cash spent on a car is gone there too.
     [Fact]
     public void CashSpentOnACarIsNotSpentAgainOnATank()
     {
@@ -442,7 +442,7 @@ public class GarageTests : GameTest
         NoScriptErrors();
     }
 
-    // Mend: the arrows show each car with its own saved parts.
+    // The arrows show each car with its own saved parts.
     [Fact]
     public void ArrowsShowEachCarWithItsOwnSavedParts()
     {
@@ -458,7 +458,7 @@ public class GarageTests : GameTest
         NoScriptErrors();
     }
 
-    // Mend: the chosen car's saved paint is applied in the arena too.
+    // The chosen car's saved paint is applied in the arena too.
     [Fact]
     public void SavedPaintIsAppliedToTheChosenCarInTheArena()
     {

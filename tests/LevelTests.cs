@@ -172,7 +172,7 @@ public class LevelTests : GameTest
         NoScriptErrors();
     }
 
-    // Mend: SubmitScoreForLeaderboard passes the score to Play Game Services.
+    // SubmitScoreForLeaderboard passes the score to Play Game Services.
     [Theory]
     [InlineData(false, 5)]
     [InlineData(true, 0)]
@@ -234,7 +234,7 @@ public class LevelTests : GameTest
         NoScriptErrors();
     }
 
-    // Mends: GameManager.Start sets inGame, so the clock counts and a fail ends the run; the
+    // GameManager.Start sets inGame, so the clock counts and a fail ends the run; the
     // play time follows the clock whether or not the score is sent at a fail.
     [Fact]
     public void RunStartsSoClockCountsUpAndFailEndsIt()
@@ -364,7 +364,7 @@ public class LevelTests : GameTest
         NoScriptErrors();
     }
 
-    // Mend: the checkpoint passed last is where the car respawns.
+    // The checkpoint passed last is where the car respawns.
     [Fact]
     public void CheckpointsStartAtSpawnHideMeshesIndexStopsAtLastAndRespawnIsThere()
     {

@@ -300,7 +300,7 @@ public class MenuTests : GameTest
         NoScriptErrors();
     }
 
-    // Mend: the check asks the sign-in service.
+    // The check asks the sign-in service.
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
