@@ -103,7 +103,7 @@ public class RewardsHandler : MonoBehaviour
         }
 
         // Stores the reward time so the cooldown starts from now.
-        string prefRewardTime = SetPrefString(DateTime.Now);
+        string prefRewardTime = FormatPrefString(DateTime.Now);
         writePrefString(prefRewardTime);
         total = 0;
 
@@ -179,7 +179,7 @@ public class RewardsHandler : MonoBehaviour
         {
 
             string prefRewardTime = PlayerPrefs.GetString(VehicleList.Instance.getPrefsPrefix() + "RewardVideoTime");
-            // Expects the "d.M.yyyy.H.m.s" form written by SetPrefString. A malformed value
+            // Expects the "d.M.yyyy.H.m.s" form written by FormatPrefString. A malformed value
             // throws.
             string[] parts = prefRewardTime.Split('.');
             int year = int.Parse(parts[2]);
@@ -202,7 +202,7 @@ public class RewardsHandler : MonoBehaviour
 
     }
 
-    public string SetPrefString(DateTime t)
+    public string FormatPrefString(DateTime t)
     {
 
         return t.Day + "." + t.Month + "." + t.Year + "." + t.Hour + "." + t.Minute + "." + t.Second;
