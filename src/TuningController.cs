@@ -67,14 +67,14 @@ public class TuningController : MonoBehaviour {
 				i++;
 			}
 			if (renderers.Length > 0) {
-				foreach (MeshRenderer mrr in renderers) {
+				foreach (MeshRenderer meshRenderer in renderers) {
 					
 					// Only materials using the car-paint shader are tinted. Renderer.materials
 					// returns per-renderer instances.
-					foreach (Material mm in mrr.materials) {
-						if (mm.shader.name == "3DAutosports/Car Paint") {
+					foreach (Material mat in meshRenderer.materials) {
+						if (mat.shader.name == "3DAutosports/Car Paint") {
 							
-							mm.SetColor ("_Color", color);
+							mat.SetColor ("_Color", color);
 						}
 						
 						

@@ -128,11 +128,11 @@ public class TuningPart : MonoBehaviour {
 			// do it only if it got renderers
 			if (renderers.Length > 0)
 			{
-				foreach (MeshRenderer child in renderers)
+				foreach (MeshRenderer meshRenderer in renderers)
 				{
 					// Variants without a MeshRenderer leave null slots here and are skipped.
-					if (child == null) continue;
-					foreach(Material mat in child.materials){
+					if (meshRenderer == null) continue;
+					foreach(Material mat in meshRenderer.materials){
 						
 						// Only materials using the car paint shader get recoloured, so decals,
 						// glass and similar materials keep their own colour.
